@@ -1,0 +1,450 @@
+using UnityEngine;
+using System;
+using UnityEngine.UI;
+public class Soldier : MonoBehaviour
+{
+    public int Health = 100;
+    public string Team = "保卫者";
+    public float AttackRange = 1000;
+    public int ConvertedHealth = 100;
+    public int Damage = 34;
+    public static Soldier main;//全局用
+    public UiManager Ui;
+    public CharacterController Controller;
+    public GameObject next;//碰撞到角色
+    public AudioClip HurtSound;//受伤声音
+    public bool IsPlayer;
+    public Animator BodyAnimator;//动画状态
+    public UnityEngine.AI.NavMeshAgent NavAgent;
+    public Camera myca;
+    public  GameObject[] ImpactEffects;
+    public AudioClip FireSound;//枪声
+    public AudioSource AudioPlayer;
+    public AudioClip DeathSound;
+    public GameObject Target;//目标
+    public Vector3 back;//返回位置
+    public GameObject SpareObject;
+    public GameObject SecondaryObject;
+    float gd;
+    int bs2;
+    public bool fire;
+    public bool inter;
+    public bool IsConverted;//传染
+    public GameObject CurrentWeapon;
+    public bool HasPatrolPoint;
+    public Vector3 PatrolPoint;
+    public bool DestroyOnDeath;
+    public AudioClip CurrentFireSound;
+    public bool WalkForward;
+    public bool IsStationary;
+    public bool IsSpecial;
+    public bool IsTargetImmune;//锁定目标
+    public bool Disabled;
+    // Use this for initialization
+    void Start()
+    {
+        if (!IsPlayer)
+        {
+            back = transform.position;
+                if (Bootstrap.player2Object == null)
+                {
+                    Bootstrap.player2Object = gameObject;
+                    gameObject.SetActive(false);
+                Target = Bootstrap.player1Object;
+            }
+                else
+                {
+                    if (Team != main.Team)
+                    {
+                        Target = Bootstrap.player1Object;
+                    }
+                    else
+                    {
+                        Target = Bootstrap.player2Object;
+                    }
+
+                }
+                        Ui = Bootstrap.uid.GetComponent<UiManager>();
+            Debug.Log(Bootstrap.player1Object.name);
+
+        }
+        else
+        {
+            main = this;
+        }
+    }
+    public void ApplyModel(GameObject s,AudioClip yx){
+        AudioPlayer.PlayOneShot(yx);
+        CurrentFireSound = yx;
+        CurrentWeapon = s;
+        if(!IsPlayer){
+            GameObject w = Instantiate (s ,transform ,false) as GameObject ;
+            w.gameObject.SetActive(true);
+            BodyAnimator.gameObject.SetActive(false);
+            BodyAnimator = w.GetComponent<Animator>();
+            w.GetComponent<SoldierEvents>().Owner = this;
+        }else{
+            生化.main.xb[0].sprite = 生化.main.yls[0];
+            生化.main.xb[1].sprite = 生化.main.yls[1];
+            生化.tj();
+             生化.main.jsb.SetActive(true);
+            Gun.lodgun(s.name);
+            UiManager.main.bbtp[3].gameObject.SetActive(false);
+        }
+    }
+    public void ResetAnimations()
+    {
+        if (!IsPlayer)
+        {
+            BodyAnimator.SetBool("crouchrun", false);
+            BodyAnimator.SetBool("crouchidle", false);
+            BodyAnimator.SetBool("crouchfire", false);
+            BodyAnimator.SetBool("standrun", false);
+            BodyAnimator.SetBool("standfire", false);
+            BodyAnimator.SetBool("standidle", false);
+            BodyAnimator.SetBool("jump", false);
+            BodyAnimator.SetBool("die", false);
+            BodyAnimator.SetBool("standzd", false);
+            BodyAnimator.SetBool("crouchzd", false);
+        }
+    }
+    public void FindNearestEnemy()
+    {
+        //判断目标
+
+        GameObject ja = Target;
+        if (Vector3.Distance(transform.position, Target.transform.position) < 2 && Target.gameObject != gameObject && Target.GetComponent<Soldier>().Team != Team)
+        {
+            return;
+        }
+        float jl = 1000;
+                foreach (Soldier  aj in FindObjectsOfType<Soldier>())
+                {
+                    if (aj.Team != Team && aj.gameObject != gameObject)
+                    {
+                        float jl2 = Vector3.Distance(transform.position, aj.transform.position);
+                        if (jl2 < jl)
+                        {
+                            jl = jl2;
+                            ja = aj.gameObject;
+                        }
+                    }
+                }
+                    Target = ja.gameObject;
+            
+    }
+    void FixedUpdate()
+    {
+        if (IsPlayer)
+        {
+            //主角
+            if (Controller.isGrounded && Ui.jumptim < 1)
+            {
+                Debug.Log("s");
+                UiManager.jump = false;
+            }
+        }
+        if (Ui.rjbd.isOn && !IsPlayer)//如果选中锁定目标跳出
+        {
+            //停止
+                if (NavAgent.enabled)
+                {
+                    NavAgent.enabled = false;
+                }
+                return;
+            
+
+        }
+        if (!IsPlayer && !NavAgent.enabled)
+        {
+            lookat();
+        }
+        if (!IsPlayer && Target != null && !Target.activeSelf)
+        {
+            FindNearestEnemy();
+        }
+
+        if (Health > 0 && !IsPlayer && !inter)
+        {
+            if (!NavAgent.enabled)//旋转问题修复
+            {
+                NavAgent.enabled = true;
+                myca.transform.localEulerAngles = new Vector3(0, 0, 0);
+            }
+            Ray ray = myca.ScreenPointToRay(new Vector3(Screen.width / 2, Screen.height / 2, 0));
+            RaycastHit hit;
+            if (Physics.Raycast(ray, out hit))
+            {
+
+                //射击判断
+
+                if (hit.transform.GetComponent<Soldier>() != null && hit.transform.GetComponent<Soldier>().Team != Team && hit.distance < AttackRange)
+                {
+                    NavAgent.enabled = false;
+                    ResetAnimations();
+                    BodyAnimator.SetBool("standfire", true);
+                    if (fire)
+                    {
+                        fire = false;
+                        Soldier dbxlr0 = hit.transform.gameObject.GetComponent<Soldier>();
+                        if (dbxlr0 != null)
+                        {
+
+                            if (!IsConverted)
+                            {
+                                if (dbxlr0.Health > 0)
+                                {
+
+                                    int l = (int)(Damage * UnityEngine.Random.Range(0.75f, 1.25f));
+                                    if (!dbxlr0.IsTargetImmune && dbxlr0.Target != gameObject)
+                                    {
+                                        dbxlr0.Target = gameObject;
+                                    }
+                                    else
+                                    {
+                                        dbxlr0.FindNearestEnemy();
+                                    }
+                                    dbxlr0.TakeDamage(l);
+                                    AudioPlayer.PlayOneShot(FireSound);
+                                    if (dbxlr0.Health <= 0)
+                                    {
+                                        if(dbxlr0.IsPlayer){//杀多少人记录
+                                            Ui.die++;
+                                        }
+                                        if(Team == "保卫者"){
+                                            Ui.gr ++;
+                                        }
+                                        if(Team == "潜伏者"){
+                                            Ui.bl ++;
+                                        }
+                                        if(hit.transform.GetComponent<Soldier>().IsPlayer){
+                                            Ui.xszg(gameObject.name,"Rook");
+                                        }else{
+                                            Ui.xszg(gameObject.name,hit.transform.gameObject.name);
+                                        }
+                                this.Ui.f5();
+
+                                    }
+                                }
+                            }else
+                            {
+                                if(hit.distance < AttackRange){
+                                    Debug.Log(hit.distance);                        
+                                Debug.Log(gameObject.name);   
+
+                                        Debug.Log(dbxlr0);   
+                                    dbxlr0.Team = Team;
+                                    dbxlr0.ApplyModel(CurrentWeapon,CurrentFireSound);
+                                    dbxlr0.Health = ConvertedHealth;
+                                    dbxlr0.AttackRange = AttackRange;
+                                    dbxlr0.ConvertedHealth = ConvertedHealth;
+                                    dbxlr0.IsConverted = true;
+                                    dbxlr0.IsTargetImmune = IsTargetImmune;
+                                    dbxlr0.IsSpecial = IsSpecial;
+                                    if (dbxlr0.NavAgent != null){
+                                        dbxlr0.NavAgent.enabled = true;
+                                    }
+
+                                    dbxlr0.FindNearestEnemy();
+                                    dbxlr0.IsStationary = IsStationary;
+                                    FindNearestEnemy();
+                                    dbxlr0.TakeDamage(0);
+                                }
+                            }
+                            if (生化.main != null)
+                            {
+                                生化.tj();
+                            }
+
+                            if (歼灭.main != null)
+                            {
+                                歼灭.main.tj();
+                           }
+                        }
+                        else
+                        {
+                            GameObject hz = Instantiate(ImpactEffects[0]) as GameObject;
+                            hz.transform.position = hit.point;
+                            hz.transform.rotation = Quaternion.Euler(transform.localEulerAngles.x, transform.localEulerAngles.y, 0);
+                            hz.transform.position -= hz.transform.rotation * new Vector3(0, 0.0175f, 0.0175f);
+                            hz.SetActive(true);
+                        }
+                    }
+                }
+                else
+                {
+                    if (!NavAgent.enabled)
+                    {
+
+                            NavAgent.enabled = true;
+
+                    }
+                        //自动寻路
+                        if (!IsPlayer && !inter)
+                        {
+                            if (!HasPatrolPoint)
+                            {
+                            if (!IsStationary)
+                            {
+                            NavAgent.SetDestination(Target.transform.position);
+                            }else{
+                               NavAgent.enabled = false;
+                        lookat();
+                            }
+                        }
+                            else
+                            {
+                                if (!WalkForward)
+                                {
+                                    if (transform.position != PatrolPoint)
+                                    {
+                                        NavAgent.SetDestination(PatrolPoint);
+                                    }
+
+                                }
+                                else
+                                {
+                                    NavAgent.SetDestination(transform.position + transform.rotation * new Vector3(0, 0, 1));
+                                }
+                            }
+                        }
+                    if (!AudioPlayer.isPlaying)
+                    {
+                        AudioPlayer.PlayOneShot(Ui.bs[bs2]);
+                        bs2++;
+                        if (bs2 >= Ui.bs.Length)
+                        {
+                            bs2 = 0;
+                        }
+                    }
+
+                    
+                    if(!BodyAnimator.GetBool("standrun")){
+                         ResetAnimations();
+                    BodyAnimator.SetBool("standrun", true);
+
+                    }
+                    
+                }
+
+            }
+
+        }
+        if (Controller != null)
+        {
+            if (!Controller.isGrounded)
+            {
+                if (next != null)
+                {
+                    gd = 0;
+
+                }
+
+                next = null;
+
+                gd += -Physics.gravity.y * Time.fixedDeltaTime / 2;
+            }
+        }
+
+    }
+    public void lookat()
+    {
+        transform.LookAt(Target.transform);
+        Vector3 oi = transform.eulerAngles;
+        transform.eulerAngles = new Vector3(0, oi.y, 0);
+    }
+    void OnControllerColliderHit(ControllerColliderHit hit)
+    {
+        //碰撞记录
+        if (next == null)
+        {
+            if (IsPlayer)
+            {
+                Ui.juax = false;
+            }
+            if (gd > 5)
+            {
+                TakeDamage(((int)gd - 2) * 2);
+                gd = 0;
+            }
+            if (IsPlayer)
+            {
+                Ui.yx.PlayOneShot(Ui.bs[0]);
+            }
+
+        }
+
+        next = hit.gameObject;
+    }
+    public void offyt()
+    {
+        GetComponent<Animator>().SetBool("ss", false);
+    }
+    public void TakeDamage(int l3)
+    {
+        AudioPlayer.PlayOneShot(UiManager.main.ssdy);
+        //教程无敌判断
+        if (IsPlayer && Ui.wdsj > 0)
+        {
+            Ui.hpt.text = Convert.ToString(Health);
+            Ui.hpt2.value = (float)Health;
+            return;
+        }
+        if (IsPlayer)
+        {
+            if (Ui.wdk.isOn)//玩家无敌
+            {
+                return;
+            }
+        }
+        Health -= l3;
+        if (IsPlayer)
+        {
+
+            if (l3 != 0)
+            {
+                Ui.yx.PlayOneShot(HurtSound);
+            }
+            if (Health <= 0)
+            {
+                Ui.qwt[0].SetActive(true);
+                Ui.qwt[1].SetActive(false);
+                Health = 0;
+                Controller.enabled = false;
+                Ui.ycsywq();
+                Ui.l = 0;
+                Ui.yx.PlayOneShot(DeathSound);
+            }
+            else
+            {
+                GetComponent<Animator>().SetBool("ss", true);
+                if (Target != null)
+                {
+                    Ui.bxb.GetComponent<RectTransform>().localEulerAngles = new Vector3(0, 0, Target.transform.eulerAngles.y - transform.eulerAngles.y);
+                    Ui.bxb.SetActive(true);
+                }
+            }
+            Ui.hpt.text = Convert.ToString(Health);
+            Ui.hpt2.value = (float)Health;
+        }
+        else
+        {
+            if (Health <= 0)
+            {
+                ResetAnimations();
+                NavAgent.enabled = false;
+                GetComponent<CapsuleCollider>().enabled = false;
+                BodyAnimator.SetBool("die", true);
+
+            }
+            else
+            {
+
+                Debug.Log("sd");
+                BodyAnimator.SetBool("ss", true);
+
+            }
+        }
+
+    }
+}

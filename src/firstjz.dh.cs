@@ -1,0 +1,13 @@
+public class Lifetime : UnityEngine.MonoBehaviour
+{
+    public int time;
+
+    void FixedUpdate()
+    {
+        time--;
+        if (time == 0)
+        {
+            Destroy(this.gameObject);
+        }
+    }
+}

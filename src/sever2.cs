@@ -1,0 +1,246 @@
+using UnityEngine;
+using UnityEngine.UI;
+using System;
+using System.Net;
+public class sever2 : MonoBehaviour
+{
+    public Text ChatLog;
+    public InputField namec;
+    public static string NetworkRole = string.Empty;
+    public void creat()
+    {
+        ChatLog.text = sever.creteserver() + "\n您的IP为" + sever.GetIPAddress();
+        if (client.socket != null)
+        {
+            client.Disconnect();
+        }
+        client.creat(IPAddress.Parse(sever.GetIPAddress()), 4399);
+        NetworkRole = "sever";
+    }
+    public void JoinServer(InputField d)
+    {
+        if (sever.ServerSocket != null)
+        {
+            Disconnect();
+        }
+        if (client.socket != null)
+        {
+            client.Disconnect();
+        }
+        client.creat(IPAddress.Parse(d.text), 4399);
+        client.socket.Send(System.Text.Encoding.UTF8.GetBytes("messge|" + sever.GetIPAddress() + "加入"));
+        NetworkRole = "client";
+    }
+    public void Disconnect()
+    {
+        if (sever.ServerSocket != null)
+            ChatLog.text = sever.offsever();
+        if (client.socket != null)
+        {
+            client.Disconnect();
+        }
+        NetworkRole = string.Empty;
+    }
+    void FixedUpdate()
+    {
+        if (sever.ServerSocket != null && sever.opsc != string.Empty)
+        {
+            string[] gs;
+            try
+            {
+                gs = sever.opsc.Split('|');
+            }
+            catch
+            {
+                sever.opsc = string.Empty;
+                return;
+            }
+
+            if (gs.Length > 1)
+            {
+
+            }
+            else
+            {
+                return;
+            }
+            if (gs[0] == "messge")//文本接收
+            {
+                ChatLog.text += "\n" + gs[1];
+            }
+            if (gs[0] == "join")
+            {
+                ChatLog.text = "\n" + sever.clien.RemoteIp.ToString() + "加入游戏";
+            }
+            if (gs[0] == "say")
+            {
+                sever.qunfs(sever.opsc,false);
+            }
+            if (gs[0] == "beg")
+            {
+                sever.qunfs(sever.opsc, true);
+            }
+            sever.opsc = string.Empty;
+        }
+        if (client.socket != null && client.lastMessage != string.Empty)
+        {
+            string[] sd;
+            try
+            {
+                sd = client.lastMessage.Split('|');
+            }
+            catch
+            {
+                client.lastMessage = string.Empty;
+                return;
+            }
+
+            if (sd.Length > 1)
+            {
+
+            }
+            else
+            {
+                return;
+            }
+            if (sd[0] == "say")
+            {
+                ChatLog.text = sd[1];
+            }
+            int rtsx;
+            if (sd[0] == "beg" && sd.Length > 3 && int.TryParse(sd[2], out rtsx))
+            {
+                PlayerPrefs.SetInt("bl", 0);
+                PlayerPrefs.SetInt("gr", 0);
+                PlayerPrefs.SetString("map", sd[1]);
+                if (NetworkRole == "client")
+                {
+                    PlayerPrefs.SetString("zy", "bl");
+                }
+                else
+                {
+                    PlayerPrefs.SetString("zy", "gr");
+                }
+
+                PlayerPrefs.SetInt("rtsx", rtsx);
+
+                PlayerPrefs.SetString("ms", "pvp");
+                PlayerPrefs.SetString("wdid", sd[3]);
+                Application.LoadLevel(1);
+            }
+            client.lastMessage = string.Empty;
+        }
+    }
+    public void SendChat(InputField s)
+    {
+        if (client.socket != null)
+        {
+            //联机状态
+            client.socket.Send(System.Text.Encoding.UTF8.GetBytes("say|" + namec.text + ":" + s.text));
+            s.text = string.Empty;
+        }
+        else
+        {
+            bool hp = true;
+
+            ChatLog.text += "\n" + namec.text + ":" + s.text;
+            if (s.text == "你好" || s.text == "hi" || s.text == "HI" || s.text == "Hello" || s.text == "出来" || s.text == "滚出来")
+            {
+                ChatLog.text += "\n系统：你♂好♂";
+                hp = false;
+            }
+            if (s.text == "Ass we can" || s.text == "van" || s.text == "♂"
+                || s.text == "比利" || s.text == "哲学")
+            {
+                ChatLog.text += "\n系统：快去捡肥皂";
+                hp = false;
+            }
+            if (s.text == "搞事" || s.text == "搞事情")
+            {
+                ChatLog.text += "\n系统：你先去吧";
+                hp = false;
+            }
+            if (s.text == "汉克最帅" || s.text == "Rook最帅")
+            {
+                ChatLog.text += "\n系统：瞎说什么大实话";
+                hp = false;
+            }
+            if (s.text == "你带把吗")
+            {
+                ChatLog.text += "\n系统：莫非你不带♂";
+                hp = false;
+            }
+            if (s.text == "cylatix" || s.text == "谁是汉克")
+            {
+                ChatLog.text += "\n系统：天下最帅的人";
+                hp = false;
+            }
+            if(s.text == "你是谁制造的"){
+                ChatLog.text += "\n系统：一丢的♂遇上一丢♂，あ，就这样诞生了";
+                hp = false;
+            }
+            if(s.text == "你是什么机器人" || s.text == "机器人" || s.text == "机器人？"){
+                ChatLog.text += "\n系统：色情机器人";
+                hp = false;
+            }
+            if(s.text == "苍老师" || s.text == "苍井空" || s.text == "小泽玛利亚"){
+                                ChatLog.text += "\n系统：我不认识真的真的";
+                hp = false;
+            }
+            if(hp)
+            {
+            int reply = UnityEngine.Random.Range(1,18);
+            if(reply == 1){
+                ChatLog.text += "\n系统：" + s.text;
+            }
+            if(reply == 2){
+                ChatLog.text += "\n系统：嘿嘿嘿";
+            }
+            if(reply == 3){
+                ChatLog.text += "\n系统：" + s.text + "?";
+            }
+            if(reply == 4){
+                ChatLog.text += "\n系统：呵呵";
+            }
+            if(reply == 5){
+                ChatLog.text += "\n系统：汉克是不是最帅";
+            }
+            if(reply == 6){
+                ChatLog.text += "\n系统：MDZZ";
+            }
+            if(reply == 7){
+                ChatLog.text += "\n系统：Duang";
+            }if(reply == 8){
+                ChatLog.text += "\n系统：猜猜我都藏了啥";
+            }
+            if(reply == 9){
+                ChatLog.text += "\n系统：色情";
+            }
+            if(reply == 10){
+                ChatLog.text += "\n系统：哦";
+            }
+            if(reply == 11){
+                ChatLog.text += "\n系统：哦，滚";
+            }if(reply == 12){
+                ChatLog.text += "\n系统：哈哈？";
+            }
+            if(reply == 13){
+                ChatLog.text += "\n系统：我的火麒麟♂已经饥渴难耐";
+            }
+            if(reply == 14){
+                ChatLog.text += "\n系统：你看灵狐妹子怎么样";
+            }
+            if(reply == 15){
+                ChatLog.text += "\n系统：你知道刀锋是怎么萎的吗";
+            }
+            if(reply == 16){
+                ChatLog.text += "\n系统：555";
+            }
+            if(reply == 17){
+                ChatLog.text += "\n系统：" + s.text + "??";
+            }
+
+            }
+        }
+    }
+}
