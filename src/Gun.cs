@@ -30,29 +30,29 @@ public class Gun : UnityEngine.MonoBehaviour
 
 
     public static void lodgun(string wq2) {
-        foreach (Gun i in UiManager.main.qlb)
+        foreach (Gun i in UiManager.main.Weapons)
         {
             Destroy(i.gameObject);
         }
       
 
         string wq = wq2 + Bootstrap.main.wgun;
-        UiManager.main.xgun = wq;
+        UiManager.main.SavedLoadout = wq;
         string[] qw  = wq.Split('|');
         Debug.Log(qw[0]);
-        UiManager.main.qlb= new Gun[qw.Length];
+        UiManager.main.Weapons= new Gun[qw.Length];
 
         int zxh = 0;
         foreach (string i in qw)
         {
 
-            UiManager.main.qlb[zxh] = ((GameObject)UnityEngine.Object.Instantiate(Resources.Load("Guns/" + i), Camera.main.transform, false)).GetComponent<Gun>();
-            UiManager.main.qlb[zxh].animator = UiManager.main.qlb[zxh].GetComponent<Animator>();
-            UiManager.main.qlb[zxh].uiManager = UiManager.main;
+            UiManager.main.Weapons[zxh] = ((GameObject)UnityEngine.Object.Instantiate(Resources.Load("Guns/" + i), Camera.main.transform, false)).GetComponent<Gun>();
+            UiManager.main.Weapons[zxh].animator = UiManager.main.Weapons[zxh].GetComponent<Animator>();
+            UiManager.main.Weapons[zxh].uiManager = UiManager.main;
             zxh++;
 
         }
-        UiManager.main.dzdwq(0);
+        UiManager.main.EquipWeapon(0);
     }
 
     
@@ -105,13 +105,13 @@ public class Gun : UnityEngine.MonoBehaviour
             reserve = 0;
         }
         ResetPose();
-        UiManager.main.zdtb[0].text = magazine.ToString();
-        UiManager.main.zdtb[1].text = reserve.ToString(); 
+        UiManager.main.ObjectiveTexts[0].text = magazine.ToString();
+        UiManager.main.ObjectiveTexts[1].text = reserve.ToString(); 
 
     }
     public void ResetPose()
     {
-        uiManager.ylt.color = UnityEngine.Color.white;
+        uiManager.PreviewImage.color = UnityEngine.Color.white;
         if (animator.GetBool("run"))
         {
             animator.SetBool("run", false);
@@ -145,7 +145,7 @@ public class Gun : UnityEngine.MonoBehaviour
   
     public void PlayFireSound(int id)
     {
-        uiManager.yx.PlayOneShot(fireSounds[id]);
+        uiManager.Speaker.PlayOneShot(fireSounds[id]);
     }
 
     public void Equip()
@@ -154,19 +154,19 @@ public class Gun : UnityEngine.MonoBehaviour
         {
             animator = GetComponent<Animator>();
         }
-        UiManager.main.qwt[8].SetActive(showReticle);
-        UiManager.main.qwt[7].SetActive(scopeEnabled);
-        UiManager.main.qwt[10].SetActive(scopeEnabled);
-        UiManager.main.qwt[9].SetActive(false);
+        UiManager.main.Panels[8].SetActive(showReticle);
+        UiManager.main.Panels[7].SetActive(scopeEnabled);
+        UiManager.main.Panels[10].SetActive(scopeEnabled);
+        UiManager.main.Panels[9].SetActive(false);
         Camera.main.fieldOfView = 60;
-        uiManager.dh.text = namel;
-        uiManager.ylt.sprite = crosshair;
+        uiManager.ScoreText.text = namel;
+        uiManager.PreviewImage.sprite = crosshair;
         animator.speed = baseSpeed;
-        uiManager.sd = this;
+        uiManager.CurrentGun = this;
         animator.SetBool("beg", true);
-        uiManager.xzs();
-        UiManager.main.zdtb[0].text = magazine.ToString();
-        UiManager.main.zdtb[1].text = reserve.ToString(); 
+        uiManager.SwapSkin();
+        UiManager.main.ObjectiveTexts[0].text = magazine.ToString();
+        UiManager.main.ObjectiveTexts[1].text = reserve.ToString(); 
     }
 
     public void ResetSpeed()
@@ -184,7 +184,7 @@ public class Gun : UnityEngine.MonoBehaviour
         if (magazine <=0)
         {
             this.ResetPose();
-            UiManager.main.fire("zd");
+            UiManager.main.TriggerAction("zd");
 
         }
 
@@ -205,24 +205,24 @@ public class Gun : UnityEngine.MonoBehaviour
     public void Shoot(int id)
     {
         
-        UiManager.main.bbtp[3].gameObject.SetActive(false);
+        UiManager.main.BagIcons[3].gameObject.SetActive(false);
 
         Ray ray = Camera.main.ScreenPointToRay(new UnityEngine.Vector3(Screen.width / 2, Screen.height / 2, 0));
         RaycastHit hitInfo;
 
         if (Physics.Raycast(ray, out hitInfo))
         {
-            if(uiManager.ylt.color == UnityEngine.Color.yellow)
+            if(uiManager.PreviewImage.color == UnityEngine.Color.yellow)
             {
-                uiManager.ylt.color = UnityEngine.Color.white;
+                uiManager.PreviewImage.color = UnityEngine.Color.white;
             }
-            else { uiManager.ylt.color = UnityEngine.Color.yellow; }
-            if(!unlimitedAmmo && id == 0 && !UiManager.main.wxlb.isOn)
+            else { uiManager.PreviewImage.color = UnityEngine.Color.yellow; }
+            if(!unlimitedAmmo && id == 0 && !UiManager.main.WeaponToggle.isOn)
             {
 
             magazine--;
-            UiManager.main.zdtb[0].text = magazine.ToString();
-            UiManager.main.zdtb[1].text = reserve.ToString();
+            UiManager.main.ObjectiveTexts[0].text = magazine.ToString();
+            UiManager.main.ObjectiveTexts[1].text = reserve.ToString();
             }
             Debug.Log(hitInfo.transform.name);
 
@@ -232,9 +232,9 @@ public class Gun : UnityEngine.MonoBehaviour
 
 
               Soldier target =   hitInfo.transform.gameObject.GetComponent<Soldier>();
-                if (target != null &&target.Team != uiManager.me2.Team)
+                if (target != null &&target.Team != uiManager.LocalUnit.Team)
                 {
-                    if (!uiManager.me2.IsConverted)
+                    if (!uiManager.LocalUnit.IsConverted)
                     {
                         if (target.Health > 0)
                         {
@@ -255,67 +255,67 @@ public class Gun : UnityEngine.MonoBehaviour
                             if ( target.Health<= 0)
                         {
                             uiManager.kill++;
-                            if (uiManager.me2.Team == "保卫者")
+                            if (uiManager.LocalUnit.Team == "保卫者")
                             {
-                                    uiManager.gr++;
+                                    uiManager.DefenderCount++;
                                     
 
                             }
-                                if (uiManager.me2.Team == "潜伏者")
+                                if (uiManager.LocalUnit.Team == "潜伏者")
                                 {
-                                    uiManager.bl++;
+                                    uiManager.AmbusherCount++;
 
 
                                 }
-                                uiManager.f5();
+                                uiManager.RefreshScoreboard();
 
-                            uiManager.l++;
-                            uiManager.xszg("JUG CF", hitInfo.transform.gameObject.name);
-                            if (uiManager.l>6)
+                            uiManager.Level++;
+                            uiManager.ShowKillFeed("JUG CF", hitInfo.transform.gameObject.name);
+                            if (uiManager.Level>6)
                             {
-                                uiManager.l = 6;
+                                uiManager.Level = 6;
                             }
-                            uiManager.bg.LoadStep(uiManager.l-1);
+                            uiManager.Emblem.LoadStep(uiManager.Level-1);
                                 if (target.inter)
                                 {
                                     gameclient.pendingEvent = "die*1";
                                 }
-                            Instantiate(UiManager.main.lxtb, UiManager.main.bx2b.transform, false).SetActive(true);
+                            Instantiate(UiManager.main.ChestPanel, UiManager.main.BoxPanelTwo.transform, false).SetActive(true);
 
 
 
                              }
-                        uiManager.xxb(damage);
+                        uiManager.SpawnFloatingText(damage);
                         if (target.Team == "僵尸")
                         {
-                            Instantiate(UiManager.main.lxtb2, UiManager.main.bxbd.transform, false).SetActive(true);
+                            Instantiate(UiManager.main.ChestPanelTwo, UiManager.main.BoxDetailPanel.transform, false).SetActive(true);
                         }
                         }
                     }
                     else
                     {
-                            target.Team = uiManager.me2.Team;
-                            target.ApplyModel(uiManager.me2.CurrentWeapon, uiManager.me2.CurrentFireSound);
-                            target.Health = uiManager.me2.ConvertedHealth;
-                            target.AttackRange = uiManager.me2.AttackRange;
-                            target.ConvertedHealth = uiManager.me2.ConvertedHealth;
+                            target.Team = uiManager.LocalUnit.Team;
+                            target.ApplyModel(uiManager.LocalUnit.CurrentWeapon, uiManager.LocalUnit.CurrentFireSound);
+                            target.Health = uiManager.LocalUnit.ConvertedHealth;
+                            target.AttackRange = uiManager.LocalUnit.AttackRange;
+                            target.ConvertedHealth = uiManager.LocalUnit.ConvertedHealth;
                             target.IsConverted = true;
-                            target.IsTargetImmune = uiManager.me2.IsTargetImmune;
-                            target.IsSpecial = uiManager.me2.IsSpecial ;
+                            target.IsTargetImmune = uiManager.LocalUnit.IsTargetImmune;
+                            target.IsSpecial = uiManager.LocalUnit.IsSpecial ;
                             target.FindNearestEnemy();
-                            target.IsStationary = uiManager.me2.IsStationary;
+                            target.IsStationary = uiManager.LocalUnit.IsStationary;
                             if(target.NavAgent!=null) target.NavAgent.enabled = true;
-                           生化.tj();
+                           生化.RefreshCounts();
                     }
                 }
                 else
                 {
-                        GameObject effect = UnityEngine.Object.Instantiate(UiManager.main.dhs[hitEffectIndex[id]]);
+                        GameObject effect = UnityEngine.Object.Instantiate(UiManager.main.Decoys[hitEffectIndex[id]]);
                         effect.transform.position =  hitInfo.point;
                         effect.transform.rotation = Quaternion.Euler(uiManager.fpsca.transform.localEulerAngles.x, uiManager.fpsmen.transform.localEulerAngles.y,0);
                         effect.transform.position = effect.transform.position - effect.transform.rotation * new Vector3(0 , 0.0175f,  0.0175f);
                         effect.SetActive(true);
-                        uiManager.yx.PlayOneShot(hity[id]);
+                        uiManager.Speaker.PlayOneShot(hity[id]);
                 }
 
                

@@ -64,7 +64,7 @@ public class Soldier : MonoBehaviour
                     }
 
                 }
-                        Ui = Bootstrap.uid.GetComponent<UiManager>();
+                        Ui = Bootstrap.uiObject.GetComponent<UiManager>();
             Debug.Log(Bootstrap.player1Object.name);
 
         }
@@ -84,12 +84,12 @@ public class Soldier : MonoBehaviour
             BodyAnimator = w.GetComponent<Animator>();
             w.GetComponent<SoldierEvents>().Owner = this;
         }else{
-            生化.main.xb[0].sprite = 生化.main.yls[0];
-            生化.main.xb[1].sprite = 生化.main.yls[1];
-            生化.tj();
-             生化.main.jsb.SetActive(true);
+            生化.main.Portraits[0].sprite = 生化.main.Sprites[0];
+            生化.main.Portraits[1].sprite = 生化.main.Sprites[1];
+            生化.RefreshCounts();
+             生化.main.ZombieSpawner.SetActive(true);
             Gun.lodgun(s.name);
-            UiManager.main.bbtp[3].gameObject.SetActive(false);
+            UiManager.main.BagIcons[3].gameObject.SetActive(false);
         }
     }
     public void ResetAnimations()
@@ -144,7 +144,7 @@ public class Soldier : MonoBehaviour
                 UiManager.jump = false;
             }
         }
-        if (Ui.rjbd.isOn && !IsPlayer)//如果选中锁定目标跳出
+        if (Ui.OptionToggle.isOn && !IsPlayer)//如果选中锁定目标跳出
         {
             //停止
                 if (NavAgent.enabled)
@@ -209,20 +209,20 @@ public class Soldier : MonoBehaviour
                                     if (dbxlr0.Health <= 0)
                                     {
                                         if(dbxlr0.IsPlayer){//杀多少人记录
-                                            Ui.die++;
+                                            Ui.DeathCount++;
                                         }
                                         if(Team == "保卫者"){
-                                            Ui.gr ++;
+                                            Ui.DefenderCount ++;
                                         }
                                         if(Team == "潜伏者"){
-                                            Ui.bl ++;
+                                            Ui.AmbusherCount ++;
                                         }
                                         if(hit.transform.GetComponent<Soldier>().IsPlayer){
-                                            Ui.xszg(gameObject.name,"Rook");
+                                            Ui.ShowKillFeed(gameObject.name,"Rook");
                                         }else{
-                                            Ui.xszg(gameObject.name,hit.transform.gameObject.name);
+                                            Ui.ShowKillFeed(gameObject.name,hit.transform.gameObject.name);
                                         }
-                                this.Ui.f5();
+                                this.Ui.RefreshScoreboard();
 
                                     }
                                 }
@@ -253,12 +253,12 @@ public class Soldier : MonoBehaviour
                             }
                             if (生化.main != null)
                             {
-                                生化.tj();
+                                生化.RefreshCounts();
                             }
 
                             if (歼灭.main != null)
                             {
-                                歼灭.main.tj();
+                                歼灭.main.RefreshCounts();
                            }
                         }
                         else
@@ -310,9 +310,9 @@ public class Soldier : MonoBehaviour
                         }
                     if (!AudioPlayer.isPlaying)
                     {
-                        AudioPlayer.PlayOneShot(Ui.bs[bs2]);
+                        AudioPlayer.PlayOneShot(Ui.FootstepClips[bs2]);
                         bs2++;
-                        if (bs2 >= Ui.bs.Length)
+                        if (bs2 >= Ui.FootstepClips.Length)
                         {
                             bs2 = 0;
                         }
@@ -369,7 +369,7 @@ public class Soldier : MonoBehaviour
             }
             if (IsPlayer)
             {
-                Ui.yx.PlayOneShot(Ui.bs[0]);
+                Ui.Speaker.PlayOneShot(Ui.FootstepClips[0]);
             }
 
         }
@@ -384,15 +384,15 @@ public class Soldier : MonoBehaviour
     {
         AudioPlayer.PlayOneShot(UiManager.main.ssdy);
         //教程无敌判断
-        if (IsPlayer && Ui.wdsj > 0)
+        if (IsPlayer && Ui.InvulnerableTicks > 0)
         {
-            Ui.hpt.text = Convert.ToString(Health);
-            Ui.hpt2.value = (float)Health;
+            Ui.HealthText.text = Convert.ToString(Health);
+            Ui.HealthBar.value = (float)Health;
             return;
         }
         if (IsPlayer)
         {
-            if (Ui.wdk.isOn)//玩家无敌
+            if (Ui.SoundToggle.isOn)//玩家无敌
             {
                 return;
             }
@@ -403,29 +403,29 @@ public class Soldier : MonoBehaviour
 
             if (l3 != 0)
             {
-                Ui.yx.PlayOneShot(HurtSound);
+                Ui.Speaker.PlayOneShot(HurtSound);
             }
             if (Health <= 0)
             {
-                Ui.qwt[0].SetActive(true);
-                Ui.qwt[1].SetActive(false);
+                Ui.Panels[0].SetActive(true);
+                Ui.Panels[1].SetActive(false);
                 Health = 0;
                 Controller.enabled = false;
-                Ui.ycsywq();
-                Ui.l = 0;
-                Ui.yx.PlayOneShot(DeathSound);
+                Ui.HideAllWeapons();
+                Ui.Level = 0;
+                Ui.Speaker.PlayOneShot(DeathSound);
             }
             else
             {
                 GetComponent<Animator>().SetBool("ss", true);
                 if (Target != null)
                 {
-                    Ui.bxb.GetComponent<RectTransform>().localEulerAngles = new Vector3(0, 0, Target.transform.eulerAngles.y - transform.eulerAngles.y);
-                    Ui.bxb.SetActive(true);
+                    Ui.BoxPanel.GetComponent<RectTransform>().localEulerAngles = new Vector3(0, 0, Target.transform.eulerAngles.y - transform.eulerAngles.y);
+                    Ui.BoxPanel.SetActive(true);
                 }
             }
-            Ui.hpt.text = Convert.ToString(Health);
-            Ui.hpt2.value = (float)Health;
+            Ui.HealthText.text = Convert.ToString(Health);
+            Ui.HealthBar.value = (float)Health;
         }
         else
         {

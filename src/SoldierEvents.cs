@@ -36,10 +36,10 @@ public class SoldierEvents : MonoBehaviour
         }else{
             Owner.gameObject.SetActive(false);
             if(生化.main != null){
-                生化.tj();
+                生化.RefreshCounts();
             }
             if(歼灭.main != null){
-            歼灭.main.tj();
+            歼灭.main.RefreshCounts();
             }
         }
     }

@@ -52,7 +52,7 @@ public class Bootstrap : UnityEngine.MonoBehaviour
             {
                 team2Dropdown.value = 1;
                 player1Object.GetComponent<Soldier>().Team = "保卫者";
-             uiObject.GetComponent<UiManager>().xzs();
+             uiObject.GetComponent<UiManager>().SwapSkin();
                 Soldier vs= player2Object.GetComponent<Soldier>();
                 vs.Team = "潜伏者";
               player2Object.transform.position = player1Object.transform.localPosition;
@@ -62,7 +62,7 @@ public class Bootstrap : UnityEngine.MonoBehaviour
                 player1Object.transform.eulerAngles =new Vector3(0,180,0);
 
 
-                player2Object.transform.position =   ui.dds[0];
+                player2Object.transform.position =   ui.SavedPositions[0];
                 vs.BodyAnimator.gameObject.SetActive(false);
                 vs.SpareObject.gameObject.SetActive(true);
                 roleImage.sprite = roleSprite;

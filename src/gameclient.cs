@@ -14,7 +14,7 @@ public class gameclient : MonoBehaviour
         localUnit = Bootstrap.player1Object.GetComponent<Soldier>();
         uiManager = Bootstrap.uiObject.GetComponent<UiManager>();
         remoteUnit = Bootstrap.player2Object.GetComponent<Soldier>();
-        remoteUnit.inter = false;
+        remoteUnit.inter = true;
         remoteUnit.NavAgent.enabled = false;
         playerId = PlayerPrefs.GetString("wdid");
     }
@@ -150,7 +150,7 @@ public class gameclient : MonoBehaviour
         }
         else
         {
-            if (uiManager.dz) { now = "crouch"; } else { now = "stand"; }
+            if (uiManager.IsStanding) { now = "crouch"; } else { now = "stand"; }
 
             bool idle = true;
             if (moveStick.anchoredPosition.x > 0.8 || moveStick.anchoredPosition.x < -0.8 || moveStick.anchoredPosition.y > 0.8 || moveStick.anchoredPosition.y < -0.8)//输入值判断
