@@ -139,6 +139,7 @@ namespace UnityEngine
             return c;
         }
         public T GetComponent<T>() { return components.OfType<T>().FirstOrDefault(); }
+        public T[] GetComponents<T>() { return components.OfType<T>().ToArray(); }
         public T GetComponentInChildren<T>() { return GetComponentsInChildren<T>().FirstOrDefault(); }
         // The object itself always counts; below it only active children do.
         public T[] GetComponentsInChildren<T>()
