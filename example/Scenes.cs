@@ -11,7 +11,7 @@ public static class Scenes
     public static readonly string[] Items = { "m4a1ls", "xl", "kukri_beast", "awp", "hegrenade" };
     public static readonly string[] Maps = { "desert", "town" };
     // The player's spawn (潜伏者) and the template bot's (保卫者).
-    static readonly Vector3 AmbusherSpawn = new Vector3(0, 0.6f, -20), DefenderSpawn = new Vector3(0, 0, 20);
+    static readonly Vector3 AmbusherSpawn = new Vector3(0, 0, -20), DefenderSpawn = new Vector3(0, 0, 20);
 
     public static void Register()
     {
@@ -223,7 +223,7 @@ public static class Scenes
 
     static void Map()
     {
-        Set(Obj("Ground").AddComponent<SphereCollider>(), c => { c.radius = 1000; c.center = new Vector3(0, -1000, 0); });
+        Set(Obj("Ground").AddComponent<SphereCollider>(), c => { c.radius = 10000; c.center = new Vector3(0, -10000, 0); });
         GameObject wall = Obj("Wall");
         wall.transform.position = new Vector3(10, 1, -20);
         wall.AddComponent<SphereCollider>().radius = 1;

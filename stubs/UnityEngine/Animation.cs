@@ -23,7 +23,7 @@ namespace UnityEngine
         public AnimationEvent[] events;
     }
 
-    /// <summary>Bools, each of which may play a clip: while true the clip advances by speed frames a step and loops.</summary>
+    /// <summary>Bools, each of which may play a clip: while true at the step the clip advances by speed frames and loops; while false it rests at its start.</summary>
     public class Animator : Behaviour
     {
         public float speed = 1;
@@ -36,11 +36,7 @@ namespace UnityEngine
             clips = new Dictionary<string, AnimationClip>(clips) { [boolName] = new AnimationClip { length = length, events = events } };
         }
         public bool GetBool(string name) { return bools.TryGetValue(name, out bool v) && v; }
-        public void SetBool(string name, bool value)
-        {
-            if (!value || !GetBool(name)) frames[name] = 0;
-            bools[name] = value;
-        }
+        public void SetBool(string name, bool value) { bools[name] = value; }
         internal override void OnCloned()
         {
             bools = new Dictionary<string, bool>();
@@ -51,8 +47,9 @@ namespace UnityEngine
         {
             foreach (var clip in clips.ToList())
             {
-                if (!GetBool(clip.Key)) continue;
-                float from = frames[clip.Key], to = from + speed;
+                frames.TryGetValue(clip.Key, out float from);
+                if (!GetBool(clip.Key)) { frames[clip.Key] = 0; continue; }
+                float to = from + speed;
                 frames[clip.Key] = to % clip.Value.length;
                 foreach (AnimationEvent e in clip.Value.events)
                 {

@@ -47,10 +47,13 @@ namespace UnityEngine
             isGrounded = false;
             foreach (Collider other in Physics.Colliders().Where(c => c != this && !ReferenceEquals(c.gameObject, gameObject)))
             {
+                // Soldiers stand upright, so one pushes another aside, never up or down.
+                bool upright = other is CapsuleCollider || other is CharacterController;
                 Vector3 apart = WorldCenter - other.WorldCenter;
+                if (upright) apart.y = 0;
                 float reach = radius + other.radius, distance = apart.magnitude;
                 if (distance >= reach) continue;
-                Vector3 normal = distance > 1e-5f ? apart / distance : new Vector3(0, 1, 0);
+                Vector3 normal = distance > 1e-5f ? apart / distance : upright ? transform.rotation * new Vector3(0, 0, -1) : new Vector3(0, 1, 0);
                 transform.position += normal * (reach - distance);
                 if (normal.y > 0.5f) isGrounded = true;
                 var hit = new ControllerColliderHit { gameObject = other.gameObject };
