@@ -89,8 +89,9 @@ public static class Program
             ?? throw new ArgumentException("no object named " + name);
     }
 
-    static Component Component(GameObject g, string typeName)
+    static object Component(GameObject g, string typeName)
     {
+        if (typeName == "GameObject") return g;
         return g.GetComponents<Component>().FirstOrDefault(c => Types(c.GetType()).Any(t => t.Name == typeName))
             ?? throw new ArgumentException(g.name + " has no " + typeName);
     }
