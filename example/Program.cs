@@ -100,10 +100,11 @@ public static class Program
         for (; t != null; t = t.BaseType) yield return t;
     }
 
-    // As a button does: the public method of a behaviour on the object, with its one argument.
+    // As a button does: the public method of a behaviour on the object, or of the object itself
+    // (SetActive), with its one argument.
     static void Call(GameObject g, string method, string argument)
     {
-        foreach (MonoBehaviour m in g.GetComponents<MonoBehaviour>())
+        foreach (object m in g.GetComponents<MonoBehaviour>().Cast<object>().Concat(new[] { g }))
         {
             MethodInfo info = m.GetType().GetMethods().FirstOrDefault(x => x.Name == method && x.GetParameters().Length == (argument == null ? 0 : 1));
             if (info == null) continue;
