@@ -230,7 +230,7 @@ public static class Scenes
 
         GameObject bot = Obj("Ghost");
         bot.transform.position = DefenderSpawn;
-        Set(bot.AddComponent<CapsuleCollider>(), c => c.center = new Vector3(0, 1, 0));
+        Set(bot.AddComponent<CapsuleCollider>(), c => { c.center = new Vector3(0, 0.8f, 0); c.radius = 0.6f; });
         GameObject eye = Obj("Eye", bot);
         eye.transform.localPosition = new Vector3(0, 1, 0);
         eye.AddComponent<Camera>().enabled = false;
