@@ -273,7 +273,7 @@ public static class Scenes
         gun.reserve = gun.maxReserve = 90;
         var a = g.AddComponent<Animator>();
         a.AddClip("beg", 10, new AnimationEvent(9, "ResetPose"));
-        a.AddClip("zd", 40, new AnimationEvent(39, "Reload"));
+        a.AddClip("zd", 1, new AnimationEvent(0, "Reload"));
         a.AddClip("b1", 20, new AnimationEvent(5, "Shoot", 1), new AnimationEvent(19, "ResetPose"));
         a.AddClip("c1", 6, new AnimationEvent(0, "PlayFireSound", 0), new AnimationEvent(0, "Shoot", 0), new AnimationEvent(5, "OnEmpty"));
         switch (item)
