@@ -55,9 +55,11 @@ public static class Scenes
     static Text Label(string name, GameObject parent, string text = "") { return Set(Add<Text>(name, parent), t => t.text = text); }
 
     // As the engine's scene loading does: unset strings and arrays of scripts are empty, and what
-    // holds only art or sound gets a blank placeholder named after its field.
+    // holds only art or sound gets a blank placeholder named after its field (an Image's, after its object).
     static void Fill(GameObject g)
     {
+        foreach (Image i in g.GetComponents<Image>())
+            if (i.sprite == null) i.sprite = new Sprite { name = g.name };
         foreach (MonoBehaviour m in g.GetComponentsInChildren<MonoBehaviour>())
             for (Type t = m.GetType(); t != typeof(MonoBehaviour); t = t.BaseType)
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))

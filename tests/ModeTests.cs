@@ -24,7 +24,7 @@ public class ModeTests : Play
         Assert.True(Num("Ghost", "Soldier.Health") <= 0 && Num("Alpha", "Soldier.Health") <= 0);
         Assert.Equal("False|1|2", G("Win", "GameObject.activeSelf", "OwnScore", "Text.text", "EnemyScore", "Text.text"));
         Do("tick 120");
-        Assert.Equal("False|False|True|", G("Ghost", "GameObject.activeSelf", "Alpha", "GameObject.activeSelf", "Win", "GameObject.activeSelf", "Win", "Image.sprite"));
+        Assert.Equal("False|False|True|Win", G("Ghost", "GameObject.activeSelf", "Alpha", "GameObject.activeSelf", "Win", "GameObject.activeSelf", "Win", "Image.sprite"));
         Assert.Equal("1|0", Score());
     }
 
@@ -63,7 +63,7 @@ public class ModeTests : Play
         Assert.Equal("僵尸|6000|Ghost|Ghost|34|", G("Ghost", "Soldier.Team", "Ghost", "Soldier.Health", "Alpha", "Soldier.Target",
             "Player", "Soldier.Target", "Alpha", "Soldier.Damage", "Hint", "Text.text"));
         Assert.Equal("2|1", Score());
-        Assert.Equal("M4A1LS|", G("WeaponName", "Text.text", "Portrait1", "Image.sprite"));
+        Assert.Equal("M4A1LS|Portrait1", G("WeaponName", "Text.text", "Portrait1", "Image.sprite"));
         Do("set HoldStill Toggle.isOn False", "tick 620");
         Assert.Equal("僵尸|僵尸|39", G("Alpha", "Soldier.Team", "Player", "Soldier.Team", "Alpha", "Soldier.Damage"));
         Assert.Equal("ZOMBIE|Sprites0|Sprites1|True|False", G("WeaponName", "Text.text", "Portrait1", "Image.sprite",
