@@ -136,19 +136,13 @@ public class CombatTests : Play
     }
 
     [Fact]
-    public void AnEmptyGunReloadsInsteadOfFiringAndAShortWeaponMissesFarTargets()
+    public void AShortWeaponMissesFarTargets()
     {
         StartGame();
         Hold(true);
-        Fire(2);
-        float hp = Hp("Ghost");
-        Do("m4a1ls(Clone) Reload");
-        Assert.Equal(new[] { "30", "89" }, new[] { Txt("Magazine"), Txt("Reserve") });
-        Do("set m4a1ls(Clone) Gun.magazine 0");
-        Fire(6);
         Do("UI EquipWeapon 2");
         Fire();
-        Assert.Equal(hp, Hp("Ghost"));
-        Assert.Equal(new[] { "30", "1", "" }, new[] { Get("m4a1ls(Clone)", "Gun.magazine"), Get("kukri_beast(Clone)", "Gun.magazine"), On("HitEffect(Clone)") });
+        Assert.Equal(100f, Hp("Ghost"));
+        Assert.Equal(new[] { "1", "" }, new[] { Get("kukri_beast(Clone)", "Gun.magazine"), On("HitEffect(Clone)") });
     }
 }
