@@ -3,11 +3,9 @@ using Xunit;
 
 public class CombatTests : Play
 {
-    static string On(string o) => Get(o, "GameObject.activeSelf");
     static float Hp(string o) => Num(o, "Soldier.Health");
     static string Txt(string o) => Get(o, "Text.text");
     static float[] Pos(string o) => System.Array.ConvertAll(Get(o, "Transform.position").Trim('(', ')').Split(','), s => (float)System.Math.Round(float.Parse(s, CultureInfo.InvariantCulture), 1));
-    static void Fire(int ticks = 1) => Do("UI TriggerAction c1", "tick " + ticks, "UI ResetFire");
     static void Hold(bool on) => Do("set HoldStill Toggle.isOn " + on);
 
     [Fact]

@@ -11,10 +11,8 @@ public class GameTests : Play
     static void Quiet(bool invincible = true) => Do("set HoldStill Toggle.isOn True", "set Invincible Toggle.isOn " + invincible);
     static string Hud(string name) => Show().TryGetValue(name, out string t) ? t : null;
     static string Huds(params string[] names) => string.Join(" ", names.Select(Hud));
-    static string On(params string[] objs) => string.Join(" ", objs.Select(o => Get(o, "GameObject.activeSelf")));
     static string Knob(string xy) => "set Knob RectTransform.anchoredPosition " + xy;
     static void Look(string xy) => Do("set Reticle RectTransform.anchoredPosition " + xy, "UI RotateView Reticle", "tick");
-    static void Fire(int frames = 1) => Do("UI TriggerAction c1", "tick " + frames, "UI ResetFire");
 
     [Fact]
     public void StartShowsTeamsBagAndRosterBots()

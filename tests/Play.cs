@@ -31,6 +31,8 @@ public abstract class Play : IDisposable
     /// <summary>Runs each line and gives back what they printed.</summary>
     protected static string Do(params string[] lines) { return string.Concat(lines.Select(Program.Run)); }
     protected static string Get(string obj, string member) { return Program.Run("get " + obj + " " + member).Trim(); }
+    protected static string On(params string[] objs) { return string.Join(" ", objs.Select(o => Get(o, "GameObject.activeSelf"))); }
+    protected static void Fire(int frames = 1) { Do("UI TriggerAction c1", "tick " + frames, "UI ResetFire"); }
     protected static float Num(string obj, string member) { return float.Parse(Get(obj, member), System.Globalization.CultureInfo.InvariantCulture); }
 
     /// <summary>Every active Text, by object name (the last one of a name wins).</summary>
