@@ -202,6 +202,8 @@ public static class Scenes
             u.SoundToggle = Add<Toggle>("Invincible", hud);
         });
 
+        GameObject popup = Obj("Popup", hud);
+        popup.AddComponent<MessagePopup>().MessageText = Label("Message", popup).gameObject;
         GameObject biochem = Obj("Biochem");
         var zombies = Set(biochem.AddComponent<生化>(), z =>
         {

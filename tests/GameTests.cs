@@ -1,7 +1,5 @@
 using System.Globalization;
 using System.Linq;
-using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 
 public class GameTests : Play
@@ -113,16 +111,12 @@ public class GameTests : Play
         Assert.Equal("True", On("HitEffect(Clone)"));
         Do("tick");
         Assert.Equal("", On("HitEffect(Clone)"));
-        var popup = new GameObject("Popup");
-        var m = popup.AddComponent<MessagePopup>();
-        m.MessageText = new GameObject("Message");
-        m.MessageText.AddComponent<Text>();
         Do("Popup SetMessage Bomb planted");
         Assert.Equal("Bomb planted", Hud("Message"));
         Do("Popup Hide");
         Assert.Equal("False", On("Popup"));
         Do("Popup DestroySelf");
-        Assert.True(popup == null);
+        Assert.Equal("", On("Popup"));
     }
 
     [Fact]
