@@ -17,7 +17,7 @@ public static class Scenes
     {
         Engine.AddScene(0, "menu", () => Load(Menu));
         Engine.AddScene(1, "game", () => Load(Game));
-        foreach (string map in Maps) Engine.AddScene(-1 - Array.IndexOf(Maps, map), map, () => Load(Map));
+        for (int i = 0; i < Maps.Length; i++) Engine.AddScene(2 + i, Maps[i], () => Load(Map));
         foreach (string item in Items.Concat(new[] { "c4", "zombie" })) Gun(item);
         GameObject bomb = Obj("bomb");
         bomb.AddComponent<AudioSource>();
