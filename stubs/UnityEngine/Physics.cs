@@ -90,7 +90,7 @@ namespace UnityEngine
     {
         public float fieldOfView = 60;
         public CameraClearFlags clearFlags = CameraClearFlags.Skybox;
-        public static Camera main { get { return Engine.objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components).OfType<Camera>().FirstOrDefault(c => c.enabled); } }
+        public static Camera main { get { return FindObjectsOfType<Camera>().FirstOrDefault(c => c.enabled); } }
 
         public Ray ScreenPointToRay(Vector3 pos)
         {
