@@ -66,11 +66,11 @@ public class Bootstrap : UnityEngine.MonoBehaviour
                 vs.BodyAnimator.gameObject.SetActive(false);
                 vs.SpareObject.gameObject.SetActive(true);
                 roleImage.sprite = roleSprite;
-                if (client.socket != null)
-                {
-                    inerm.SetActive(true);
-                }
              
+            }
+            if (client.socket != null)
+            {
+                inerm.SetActive(true);
             }
             enabled = false;
 

@@ -107,7 +107,8 @@ public class NetworkTests : Play
         Join();
         Feed("beg|town|5|1");
         Assert.True(Until(() => Get("Bootstrap", "GameObject.activeSelf") == "False"));
-        Do("Online SetActive True", "tick", "UI TriggerAction c1");
+        Assert.Equal("True", On("Online"));
+        Do("tick", "UI TriggerAction c1");
         Assert.True(Until(() => Got().Contains("|die*1|1")));
         string[] ky = Got().Split(new[] { "|ky*" }, 0);
         Assert.InRange(int.Parse(ky[1].Split('|')[0]), 58, 75);
