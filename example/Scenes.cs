@@ -52,6 +52,11 @@ public static class Scenes
         return Obj(name, parent, active).AddComponent<T>();
     }
     static T Set<T>(T c, Action<T> with) { with(c); return c; }
+    // A private [SerializeField], as the editor sets it.
+    static void Serialized(object script, string field, object value)
+    {
+        script.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(script, value);
+    }
     static Text Label(string name, GameObject parent, string text = "") { return Set(Add<Text>(name, parent), t => t.text = text); }
 
     // As the engine's scene loading does: unset strings and arrays of scripts are empty, and what
@@ -144,6 +149,10 @@ public static class Scenes
         GameObject hud = Obj("HUD", ui), pad = Obj("Pad", hud), knob = Obj("Knob", pad);
         ((RectTransform)pad.transform).sizeDelta = new Vector2(200, 200);
         Set(pad.AddComponent<Joystick>(), j => { j.rectT_Viewport = (RectTransform)pad.transform; j.rectT_Joy = (RectTransform)knob.transform; j.uiManager = manager; });
+        GameObject marker = Obj("StickMarker", hud);
+        var follower = marker.AddComponent<ShiYong_YaoGan>();
+        Serialized(follower, "rectPlayer", marker.transform);
+        Serialized(follower, "yaoGan_C", pad.GetComponent<Joystick>());
         GameObject feed = Obj("KillFeed", hud), entry = Obj("KillFeedEntry", hud, false);
         Label("Killer", entry); Label("Victim", entry);
         GameObject floating = Obj("FloatingText", ui, false);

@@ -160,6 +160,16 @@ public class GameTests : Play
     }
 
     [Fact]
+    public void StickMarkerFollowsTheKnob()
+    {
+        StartGame();
+        float[] at = V("StickMarker", "RectTransform.anchoredPosition");
+        Do(Knob("50,0"), "tick");
+        float[] moved = V("StickMarker", "RectTransform.anchoredPosition");
+        Assert.Equal(new[] { at[0] + 5, at[1] }, moved);
+    }
+
+    [Fact]
     public void TargetNameStaysOnSkyClearsOnWallAndKnobInPadStays()
     {
         StartGame();
