@@ -163,7 +163,7 @@ public static class Scenes
             b.images = Enumerable.Range(1, 3).Select(i => Add<Image>("BadgeImage" + i, badgeObject, false)).ToArray();
             b.audioSource = badgeObject.AddComponent<AudioSource>();
             b.scriptFiles = Enumerable.Range(1, 6).Select(i => new TextAsset(string.Join("\r\n",
-                "#point 0," + (100 + i * 10), "#size 200,100", "#color 255,255,255,255", "#show 1", "#show 3", "#wait 1000", "#close 3", "#close 1"))).ToArray();
+                "#point 0," + (100 + i * 10), "#size 200,100", "#color 255,255,255,255", "#show 1", "#wait 1000", "#show 3", "#wait 1000", "#close 3", "#close 1"))).ToArray();
         });
         Set(manager, u =>
         {

@@ -209,6 +209,13 @@ public class Gun : UnityEngine.MonoBehaviour
 
         Ray ray = Camera.main.ScreenPointToRay(new UnityEngine.Vector3(Screen.width / 2, Screen.height / 2, 0));
         RaycastHit hitInfo;
+        if(!unlimitedAmmo && id == 0 && !UiManager.main.WeaponToggle.isOn)
+        {
+
+        magazine--;
+        UiManager.main.ObjectiveTexts[0].text = magazine.ToString();
+        UiManager.main.ObjectiveTexts[1].text = reserve.ToString();
+        }
 
         if (Physics.Raycast(ray, out hitInfo))
         {
@@ -217,13 +224,6 @@ public class Gun : UnityEngine.MonoBehaviour
                 uiManager.PreviewImage.color = UnityEngine.Color.white;
             }
             else { uiManager.PreviewImage.color = UnityEngine.Color.yellow; }
-            if(!unlimitedAmmo && id == 0 && !UiManager.main.WeaponToggle.isOn)
-            {
-
-            magazine--;
-            UiManager.main.ObjectiveTexts[0].text = magazine.ToString();
-            UiManager.main.ObjectiveTexts[1].text = reserve.ToString();
-            }
             Debug.Log(hitInfo.transform.name);
 
             if (hitInfo.distance <=  ranges[id])

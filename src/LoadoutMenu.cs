@@ -97,7 +97,7 @@ public class LoadoutMenu : MonoBehaviour
         if (sever2.NetworkRole == "sever")
         {
             //开始游戏
-              client.socket.Send(UTF8Encoding.UTF8.GetBytes("beg|" +PlayerPrefs.GetString("map")+"|"+RoundInput.text));
+              client.socket.Send(UTF8Encoding.UTF8.GetBytes("beg|" +map[xial[0].value]+"|"+RoundInput.text));
         }
         else
         {

@@ -463,6 +463,7 @@ public class UiManager : MonoBehaviour
                 EndPanel.SetActive(true);
                 KillText.text=kill.ToString()+"/"+DeathCount.ToString();
                this.enabled=false;
+               return;
             }
         }
         // && binds tighter than ||, so endCountdown==0 guards only the two score checks, while

@@ -36,6 +36,7 @@ public class 生化 : MonoBehaviour
             x.WalkForward=true;
             x.transform.eulerAngles=new Vector3(0,Random.Range(0,360),0);
         }
+        MercenaryCount=initialCount;
         RefreshCounts();
     }
     public static void RefreshCounts(){

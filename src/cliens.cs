@@ -10,7 +10,7 @@ public class cliens
     public string name;
     bool ks;
     public string mapid;
-    byte[] m_DataBuffer = new byte[1024];
+    public byte[] m_DataBuffer = new byte[1024];
     public int MatchState = -1;
     public string map = string.Empty;
 }

@@ -34,7 +34,8 @@ public class client
         catch 
         {
             connected = false;
-
+            socket.Close();
+            socket = null;
             return;
         }
         receiveThread = new Thread(Receive);
@@ -53,6 +54,7 @@ public class client
         socket.Disconnect(false);
         receiveThread.Abort();
         socket.Close();
+        socket = null;
     }
     public static void Receive()
     {
@@ -63,9 +65,11 @@ public class client
         try { 
             byte[] data = new byte[1048576];
                 int length = socket.Receive(data);
+                if (length == 0) break;
              if(!stoprecv) lastMessage = Encoding.UTF8.GetString(data, 0, length);
             }
             catch { 
+                break;
             }
         }}
 }

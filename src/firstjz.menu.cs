@@ -42,6 +42,7 @@ public class badge : UnityEngine.MonoBehaviour
                 return;
             }
             RunCommand(lines[lineIndex]);
+            if (delayFrames != 0) return;
             lineIndex++;
             if (lineIndex >= lines.Length)
             {

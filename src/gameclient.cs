@@ -46,6 +46,7 @@ public class gameclient : MonoBehaviour
             }
             else
             {
+                sever.opsc = string.Empty;
                 return;
             }
             if (parts[0]== "move")
@@ -56,6 +57,7 @@ public class gameclient : MonoBehaviour
 
 
             }
+            sever.opsc = string.Empty;
              
 
            }
@@ -81,6 +83,7 @@ public class gameclient : MonoBehaviour
             }
             else
             {
+                client.lastMessage = string.Empty;
                 return;
             }
             if (parts[0] == "move")
@@ -132,9 +135,9 @@ public class gameclient : MonoBehaviour
     {
 
         string now = string.Empty;
-        if (localUnit.Health < 0 || UiManager.jump)
+        if (localUnit.Health <= 0 || UiManager.jump)
         {
-            if( localUnit.Health <0)
+            if( localUnit.Health <=0)
             {
                 now = "die";
 

@@ -9,7 +9,7 @@ using UnityEngine.UI;
 public class sever
 {
     public static Socket ServerSocket;
-    public static ArrayList Clients = new ArrayList();
+    public static ArrayList Clients = ArrayList.Synchronized(new ArrayList());
     public static string opsc;
     public static cliens clien;
     static Thread myThread;
@@ -33,6 +33,8 @@ public class sever
         IPAddress[] ipadrlist = Dns.GetHostAddresses(name);
         foreach (IPAddress ipa in ipadrlist)
         {
+            // Only IPv4 can be bound below; a loopback address is taken only when nothing else is.
+            if (ipa.AddressFamily != AddressFamily.InterNetwork || IPAddress.IsLoopback(ipa) && strMac != string.Empty) continue;
             string address = ipa.ToString();
 
             for (int i = 0; i < address.Length; i++)
@@ -46,7 +48,6 @@ public class sever
         }
         return strMac;
     }
-    static byte[] m_DataBuffer = new byte[1024];
     public static void sendallthamme(int ids,string sd)
     {
         object[] ae = Clients.ToArray();
@@ -70,7 +71,7 @@ public class sever
                 object[] ae = Clients.ToArray();
                 foreach (cliens aj in ae)
                 {
-                    aj.Connection.Send(System.Text.Encoding.UTF8.GetBytes("severoff"));
+                    try { aj.Connection.Send(System.Text.Encoding.UTF8.GetBytes("severoff")); } catch { }
                     aj.reciveThread.Abort();
                     aj.Connection.Close();
 
@@ -120,7 +121,7 @@ public class sever
                         as2 += "|" + aj.name;
                         if (aj.MatchState >= 0)
                         {
-                            as2 += "|" + aj.name + "(游戏中)";
+                            as2 += "(游戏中)";
                         }
                     }
                     return as2;
@@ -150,7 +151,8 @@ public class sever
 
             clientSocket.Send(System.Text.Encoding.UTF8.GetBytes("server|ison"));
             newClient.reciveThread = new Thread(ReciveMessage);
-            newClient.id = Clients.ToArray().Length;
+            object[] ae = Clients.ToArray();
+            newClient.id = ae.Length > 0 ? ((cliens)ae[ae.Length - 1]).id + 1 : 0;
             newClient.reciveThread.Start(newClient);
             Clients.Add(newClient);
         }
@@ -166,20 +168,22 @@ public class sever
 
             try
             {
-                int receiveNumber = ae.Connection.Receive(m_DataBuffer);
-                opsc = System.Text.Encoding.UTF8.GetString(m_DataBuffer, 0, receiveNumber);
+                int receiveNumber = ae.Connection.Receive(ae.m_DataBuffer);
+                // Zero bytes: the client closed its side, so it leaves as on an error.
+                if (receiveNumber == 0) throw new SocketException((int)SocketError.Disconnecting);
+                opsc = System.Text.Encoding.UTF8.GetString(ae.m_DataBuffer, 0, receiveNumber);
                 clien = ae;
             }
             catch (Exception ex)
             {
                 Console.WriteLine(ex.Message);
-                if (ae.id >= Clients.ToArray().Length)
+                if (!Clients.Contains(ae))
                 {
                     break;
                 }
                 ae.Connection.Shutdown(SocketShutdown.Both);
                 ae.Connection.Close();
-                Clients.RemoveAt(ae.id);
+                Clients.Remove(ae);
 
                 Console.WriteLine("zk");
                 break;

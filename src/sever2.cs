@@ -62,6 +62,7 @@ public class sever2 : MonoBehaviour
             }
             else
             {
+                sever.opsc = string.Empty;
                 return;
             }
             if (gs[0] == "messge")//文本接收
@@ -70,7 +71,7 @@ public class sever2 : MonoBehaviour
             }
             if (gs[0] == "join")
             {
-                ChatLog.text = "\n" + sever.clien.RemoteIp.ToString() + "加入游戏";
+                ChatLog.text += "\n" + sever.clien.RemoteIp.ToString() + "加入游戏";
             }
             if (gs[0] == "say")
             {
@@ -101,11 +102,12 @@ public class sever2 : MonoBehaviour
             }
             else
             {
+                client.lastMessage = string.Empty;
                 return;
             }
             if (sd[0] == "say")
             {
-                ChatLog.text = sd[1];
+                ChatLog.text += "\n" + sd[1];
             }
             int rtsx;
             if (sd[0] == "beg" && sd.Length > 3 && int.TryParse(sd[2], out rtsx))

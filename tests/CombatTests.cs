@@ -20,18 +20,22 @@ public class CombatTests : Play
         var t = Show();
         Assert.Equal("29", t["Magazine"]);
         Assert.Equal("-" + (100 - hp), t["FloatingText(Clone)"]);
+        Do("set Player Transform.eulerAngles 0,90,0");
+        Fire(5);
+        Assert.Equal("28", Txt("Magazine"));
+        Do("set Player Transform.eulerAngles 0,180,0");
         Do("set UnlimitedAmmo Toggle.isOn True");
         Fire(19);
         Do("tick 3");
         t = Show();
         Assert.True(Hp("Ghost") <= 0);
-        Assert.Equal(new[] { "29", "1", "0", "JUG CF", "Ghost", "True" },
-            new[] { t["Magazine"], t["OwnScore"], t["EnemyScore"], t["Killer"], t["Victim"], On("BadgeImage1") });
+        Assert.Equal(new[] { "28", "1", "0", "JUG CF", "Ghost", "True False" },
+            new[] { t["Magazine"], t["OwnScore"], t["EnemyScore"], t["Killer"], t["Victim"], On("BadgeImage1", "BadgeImage3") });
         Do("set Player Transform.eulerAngles 0,166,0");
         Fire();
         Assert.Equal("True", On("HitEffect(Clone)"));
         Do("tick 100");
-        Assert.Equal("", On("HitEffect(Clone)"));
+        Assert.Equal(" True", On("HitEffect(Clone)", "BadgeImage3"));
         Do("UI EquipWeapon 2");
         Fire(6);
         Assert.Equal("True", On("hegrenade_fly(Clone)"));

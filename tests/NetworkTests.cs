@@ -43,13 +43,14 @@ public class NetworkTests : Play
         Do("Menu creat");
         peer = new TcpClient("127.0.0.1", 4399);
         Assert.True(Until(() => Got() == "server|ison", ""));
-        Do("Menu SetPendingKey map", "Menu SaveSetting desert", "set RoundInput InputField.text " + rounds, "Menu PlayGame");
+        Do("Menu SetPendingKey map", "Menu SaveSetting desert", "set MapDropdown Dropdown.value 1", "set RoundInput InputField.text " + rounds, "Menu PlayGame");
     }
     void Join()
     {
         server = new TcpListener(IPAddress.Loopback, 4399);
         server.Start();
         Do("set IpInput InputField.text 127.0.0.1", "Menu JoinServer IpInput");
+        Assert.True(server.Server.Poll(2000000, SelectMode.SelectRead));
         peer = server.AcceptTcpClient();
         Assert.True(Until(() => Got() == "messge|127.0.0.1加入", ""));
     }
@@ -65,7 +66,7 @@ public class NetworkTests : Play
         Send("messge|Bob加入");
         Assert.True(Until(() => Get("ChatLog", "Text.text").EndsWith("\nBob加入")));
         Do("set ChatInput InputField.text hello there", "Menu SendChat ChatInput");
-        Assert.True(Until(() => Get("ChatLog", "Text.text") == "Rook:hello there" && Got() == "server|isonsay|Rook:hello there"));
+        Assert.True(Until(() => Get("ChatLog", "Text.text").EndsWith("\nBob加入\nRook:hello there") && Got() == "server|isonsay|Rook:hello there"));
         Assert.Equal("", Get("ChatInput", "InputField.text"));
         Keep();
         Do("Menu Disconnect");
@@ -73,17 +74,35 @@ public class NetworkTests : Play
         Assert.Equal("", sever2.NetworkRole);
         Assert.True(Until(() => Got().EndsWith("severoff")));
         Assert.Throws<SocketException>(() => new TcpClient("127.0.0.1", 4399));
+        Do("Menu creat");
+        Assert.Equal("sever", sever2.NetworkRole);
+    }
+
+    [Fact]
+    public void HostDropsClosedPeersAndGivesNewOnesTheirOwnIds()
+    {
+        Do("Menu creat");
+        Func<string> ids = () => string.Join(",", sever.Clients.Cast<cliens>().Select(c => c.id));
+        var a = new TcpClient("127.0.0.1", 4399);
+        var b = new TcpClient("127.0.0.1", 4399);
+        Assert.True(Until(() => ids() == "0,1,2", ""));
+        a.Close();
+        Assert.True(Until(() => ids() == "0,2", ""));
+        peer = new TcpClient("127.0.0.1", 4399);
+        Assert.True(Until(() => ids() == "0,2,3", ""));
+        b.Close();
+        Assert.True(Until(() => ids() == "0,3", ""));
     }
 
     [Fact]
     public void HostStartsMatchWithIdsForEveryPlayer()
     {
         Host("7");
-        Assert.True(Until(() => Got().Contains("beg|desert|7|1")));
+        Assert.True(Until(() => Got().Contains("beg|town|7|1")));
         Assert.True(Until(() => Get("Online", "GameObject.activeSelf") == "True"));
         Do("tick");
         string prefs = Do("prefs");
-        foreach (string p in new[] { "zy=gr", "ms=pvp", "wdid=0", "map=desert", "rtsx=7", "bl=0", "gr=0" }) Assert.Contains(p, prefs);
+        foreach (string p in new[] { "zy=gr", "ms=pvp", "wdid=0", "map=town", "rtsx=7", "bl=0", "gr=0" }) Assert.Contains(p, prefs);
         Assert.Equal("保卫者", Get("Player", "Soldier.Team"));
         Assert.Equal("7", Get("RoundLimit", "Text.text"));
     }
@@ -99,6 +118,7 @@ public class NetworkTests : Play
         Assert.True(Until(() => { Send("move|3|0|10|0|crouchfire|null|1"); return Get("Ghost", "Transform.position") == "(3.00, 0.00, 10.00)" && Get("Ghost", "Soldier.fire") == "True"; }));
         Assert.True(Until(() => { Send("move|3|0|10|0|crouchfire|ky*40|1"); return Get("Player", "Soldier.Health") == "40"; }));
         Assert.True(Until(() => { Send("move|3|0|10|0|crouchfire|die*1|1"); return Get("Player", "Soldier.Health") == "0"; }));
+        Assert.True(Until(() => Got().Contains("|die|null|0")));
     }
 
     [Fact]
@@ -122,6 +142,7 @@ public class NetworkTests : Play
     [Fact]
     public void ClientStartsOnlyOnAWellFormedBeg()
     {
+        Do("set IpInput InputField.text 127.0.0.1", "Menu JoinServer IpInput");
         Join();
         Assert.Equal("client", sever2.NetworkRole);
         Do("Menu PlayGame");
@@ -136,13 +157,15 @@ public class NetworkTests : Play
         string prefs = Do("prefs");
         foreach (string p in new[] { "zy=bl", "ms=pvp", "wdid=1", "map=town", "rtsx=5" }) Assert.Contains(p, prefs);
         Assert.Equal("潜伏者", Get("Player", "Soldier.Team"));
+        peer.Close();
+        Assert.True(client.receiveThread.Join(2000));
     }
 
     [Fact]
     public void HostIgnoresBadRoundsAndMessagesWithoutBar()
     {
         Host("abc");
-        Assert.True(Until(() => Got().EndsWith("beg|desert|abc|1")));
+        Assert.True(Until(() => Got().EndsWith("beg|town|abc|1")));
         Do("tick 5");
         Assert.Equal("True", Get("Menu", "GameObject.activeSelf"));
         Assert.DoesNotContain("ms=", Do("prefs"));
@@ -150,7 +173,7 @@ public class NetworkTests : Play
         Assert.True(Until(() => sever.opsc == "say", ""));
         Do("tick 3");
         Send("say|Bob:hi");
-        Assert.True(Until(() => Get("ChatLog", "Text.text") == "Bob:hi" && Got().EndsWith("say|Bob:hi")));
-        Assert.Equal("server|isonbeg|desert|abc|1say|Bob:hi", Got());
+        Assert.True(Until(() => Get("ChatLog", "Text.text").EndsWith("\nBob:hi") && Got().EndsWith("say|Bob:hi")));
+        Assert.Equal("server|isonbeg|town|abc|1say|Bob:hi", Got());
     }
 }
