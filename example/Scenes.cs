@@ -120,7 +120,7 @@ public static class Scenes
             l.TutorialPanel = Obj("Tutorial", null, false);
             l.SlotLabels = Enumerable.Range(1, 4).Select(i => Label("SlotLabel" + i, null)).ToArray();
         });
-        Set(menu.AddComponent<sever2>(), s =>
+        Set(menu.AddComponent<Lobby>(), s =>
         {
             s.ChatLog = Label("ChatLog", null);
             s.namec = Set(Add<InputField>("NameInput"), i => i.text = "Rook");

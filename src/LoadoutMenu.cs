@@ -93,8 +93,8 @@ public class LoadoutMenu : MonoBehaviour
 
         // Clients never start a game. The server sends "beg|map|rounds", and offline play writes
         // the prefs and loads the scene.
-        if (sever2.NetworkRole == "client") { return;}
-        if (sever2.NetworkRole == "sever")
+        if (Lobby.NetworkRole == "client") { return;}
+        if (Lobby.NetworkRole == "sever")
         {
             //开始游戏
               client.socket.Send(UTF8Encoding.UTF8.GetBytes("beg|" +map[xial[0].value]+"|"+RoundInput.text));

@@ -20,7 +20,7 @@ public class client
     public static bool stoprecv = false;
     public static Thread receiveThread;
     public static ThreadStart receiveStart ;
-    public static void creat(IPAddress ip, int port)
+    public static void Connect(IPAddress ip, int port)
     {
         socket = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
 

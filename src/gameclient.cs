@@ -24,40 +24,40 @@ public class gameclient : MonoBehaviour
     void FixedUpdate()
     {
         SendState();
-        if (sever.ServerSocket != null && sever.opsc != string.Empty)
+        if (Server.ServerSocket != null && Server.LastMessage != string.Empty)
         {
             string[] parts;
             try
             {
-                 parts = sever.opsc.Split('|');
+                 parts = Server.LastMessage.Split('|');
 
             }
 
             catch
             {
-                sever.opsc = string.Empty;
+                Server.LastMessage = string.Empty;
                 return;
 
             }
-            Debug.Log(sever.opsc);
+            Debug.Log(Server.LastMessage);
             if (parts.Length > 1)
             {
 
             }
             else
             {
-                sever.opsc = string.Empty;
+                Server.LastMessage = string.Empty;
                 return;
             }
             if (parts[0]== "move")
             {
                 Debug.Log(parts[7]);
-                sever.sendallthamme(System.Convert.ToInt32(parts[7]), sever.opsc);
+                Server.SendToOthers(System.Convert.ToInt32(parts[7]), Server.LastMessage);
 
 
 
             }
-            sever.opsc = string.Empty;
+            Server.LastMessage = string.Empty;
              
 
            }

@@ -71,12 +71,12 @@ public class MenuTests : Play
     [Fact]
     public void PlayGameWritesThePrefsAndLoadsTheGameUnlessRoundsOrRoleForbid()
     {
-        sever2.NetworkRole = "client";
+        Lobby.NetworkRole = "client";
         Do("tick", "set MapDropdown Dropdown.value 1", "set ModeDropdown Dropdown.value 2",
             "Menu AddAmbusher AmbusherEntry", "Menu PlayGame", "tick");
         Assert.True(InMenu());
         Assert.Null(P("ms"));
-        sever2.NetworkRole = string.Empty;
+        Lobby.NetworkRole = string.Empty;
         Do("set RoundInput InputField.text x7", "Menu PlayGame", "tick");
         Assert.True(InMenu());
         Assert.Null(P("rtsx"));

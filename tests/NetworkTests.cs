@@ -15,7 +15,7 @@ public class NetworkTests : Play
     readonly MemoryStream got = new MemoryStream();
     readonly List<Thread> threads = new List<Thread>();
 
-    void Keep() { threads.AddRange(sever.Clients.Cast<cliens>().Select(c => c.reciveThread)); }
+    void Keep() { threads.AddRange(Server.Clients.Cast<ConnectedClient>().Select(c => c.receiveThread)); }
     public override void Dispose()
     {
         Keep();
@@ -61,7 +61,7 @@ public class NetworkTests : Play
     {
         Do("Menu creat");
         Assert.Equal("系统：创建成功\n您的IP为127.0.0.1", Get("ChatLog", "Text.text"));
-        Assert.Equal("sever", sever2.NetworkRole);
+        Assert.Equal("sever", Lobby.NetworkRole);
         peer = new TcpClient("127.0.0.1", 4399);
         Send("messge|Bob加入");
         Assert.True(Until(() => Get("ChatLog", "Text.text").EndsWith("\nBob加入")));
@@ -71,18 +71,18 @@ public class NetworkTests : Play
         Keep();
         Do("Menu Disconnect");
         Assert.Equal("成功关闭服务器", Get("ChatLog", "Text.text"));
-        Assert.Equal("", sever2.NetworkRole);
+        Assert.Equal("", Lobby.NetworkRole);
         Assert.True(Until(() => Got().EndsWith("severoff")));
         Assert.Throws<SocketException>(() => new TcpClient("127.0.0.1", 4399));
         Do("Menu creat");
-        Assert.Equal("sever", sever2.NetworkRole);
+        Assert.Equal("sever", Lobby.NetworkRole);
     }
 
     [Fact]
     public void HostDropsClosedPeersAndGivesNewOnesTheirOwnIds()
     {
         Do("Menu creat");
-        Func<string> ids = () => string.Join(",", sever.Clients.Cast<cliens>().Select(c => c.id));
+        Func<string> ids = () => string.Join(",", Server.Clients.Cast<ConnectedClient>().Select(c => c.id));
         var a = new TcpClient("127.0.0.1", 4399);
         var b = new TcpClient("127.0.0.1", 4399);
         Assert.True(Until(() => ids() == "0,1,2", ""));
@@ -144,7 +144,7 @@ public class NetworkTests : Play
     {
         Do("set IpInput InputField.text 127.0.0.1", "Menu JoinServer IpInput");
         Join();
-        Assert.Equal("client", sever2.NetworkRole);
+        Assert.Equal("client", Lobby.NetworkRole);
         Do("Menu PlayGame");
         Feed("beg|town|5");
         Feed("begtown51");
@@ -170,7 +170,7 @@ public class NetworkTests : Play
         Assert.Equal("True", Get("Menu", "GameObject.activeSelf"));
         Assert.DoesNotContain("ms=", Do("prefs"));
         Send("say");
-        Assert.True(Until(() => sever.opsc == "say", ""));
+        Assert.True(Until(() => Server.LastMessage == "say", ""));
         Do("tick 3");
         Send("say|Bob:hi");
         Assert.True(Until(() => Get("ChatLog", "Text.text").EndsWith("\nBob:hi") && Got().EndsWith("say|Bob:hi")));

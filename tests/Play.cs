@@ -13,18 +13,18 @@ public abstract class Play : IDisposable
         UiManager.sfsxb = true;
         UiManager.jump = false;
         gameclient.pendingEvent = "null";
-        sever2.NetworkRole = string.Empty;
+        Lobby.NetworkRole = string.Empty;
         client.socket = null;
         client.lastMessage = string.Empty;
-        sever.ServerSocket = null;
-        sever.opsc = string.Empty;
-        sever.Clients.Clear();
+        Server.ServerSocket = null;
+        Server.LastMessage = string.Empty;
+        Server.Clients.Clear();
         Program.Boot();
     }
 
     public virtual void Dispose()
     {
-        if (sever.ServerSocket != null) sever.offsever();
+        if (Server.ServerSocket != null) Server.CloseServer();
         if (client.socket != null) try { client.Disconnect(); } catch { }
     }
 

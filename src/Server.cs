@@ -6,19 +6,19 @@ using System.Net;
 using UnityEngine;
 using System.Text;
 using UnityEngine.UI;
-public class sever
+public class Server
 {
     public static Socket ServerSocket;
     public static ArrayList Clients = ArrayList.Synchronized(new ArrayList());
-    public static string opsc;
-    public static cliens clien;
-    static Thread myThread;
+    public static string LastMessage;
+    public static ConnectedClient LastSender;
+    static Thread listenThread;
     static ThreadStart listenStart;
     static ParameterizedThreadStart receiveStart;
     // Use this for initialization
     void Start()
     {
-        creteserver();
+        CreateServer();
     }
 
     void Update()
@@ -28,38 +28,38 @@ public class sever
     public static string GetIPAddress()
     {
 
-        string strMac = string.Empty;
+        string found = string.Empty;
         string name = Dns.GetHostName();
-        IPAddress[] ipadrlist = Dns.GetHostAddresses(name);
-        foreach (IPAddress ipa in ipadrlist)
+        IPAddress[] addresses = Dns.GetHostAddresses(name);
+        foreach (IPAddress ipa in addresses)
         {
             // Only IPv4 can be bound below; a loopback address is taken only when nothing else is.
-            if (ipa.AddressFamily != AddressFamily.InterNetwork || IPAddress.IsLoopback(ipa) && strMac != string.Empty) continue;
+            if (ipa.AddressFamily != AddressFamily.InterNetwork || IPAddress.IsLoopback(ipa) && found != string.Empty) continue;
             string address = ipa.ToString();
 
             for (int i = 0; i < address.Length; i++)
             {
                 if ((address[i] >= '0' && address[i] <= '9') || address[i] == '.')
                 {
-                    strMac = (address);
+                    found = address;
 
                 }
             }
         }
-        return strMac;
+        return found;
     }
-    public static void sendallthamme(int ids,string sd)
+    public static void SendToOthers(int senderId,string message)
     {
-        object[] ae = Clients.ToArray();
-        foreach (cliens r in ae)
+        object[] peers = Clients.ToArray();
+        foreach (ConnectedClient peer in peers)
         {
-            if (r.id != ids)
+            if (peer.id != senderId)
             {
-                r.Connection.Send(System.Text.Encoding.UTF8.GetBytes(sd));
+                peer.Connection.Send(System.Text.Encoding.UTF8.GetBytes(message));
             }
         }
     }
-    public static string offsever()
+    public static string CloseServer()
     {
         string result;
         try
@@ -68,18 +68,18 @@ public class sever
 
             if (Clients.Count > 0)
             {
-                object[] ae = Clients.ToArray();
-                foreach (cliens aj in ae)
+                object[] peers = Clients.ToArray();
+                foreach (ConnectedClient peer in peers)
                 {
-                    try { aj.Connection.Send(System.Text.Encoding.UTF8.GetBytes("severoff")); } catch { }
-                    aj.reciveThread.Abort();
-                    aj.Connection.Close();
+                    try { peer.Connection.Send(System.Text.Encoding.UTF8.GetBytes("severoff")); } catch { }
+                    peer.receiveThread.Abort();
+                    peer.Connection.Close();
 
                 }
                 Clients.Clear();
             }
             ServerSocket.Close();
-            myThread.Abort();
+            listenThread.Abort();
             result = ("成功关闭服务器");
         }
         catch
@@ -88,7 +88,7 @@ public class sever
         }
         return result;
     }
-    public static string creteserver()
+    public static string CreateServer()
     {
 
         string result;
@@ -102,10 +102,10 @@ public class sever
             ServerSocket.Bind(new IPEndPoint(ipAddress, 4399));
             //设定最多15个排队连接请求
             ServerSocket.Listen(15);
-            myThread = new Thread(ListenClientConnect);
+            listenThread = new Thread(ListenClientConnect);
             result = ("系统：创建成功");
 
-            myThread.Start();
+            listenThread.Start();
         }
         catch
         {
@@ -114,29 +114,29 @@ public class sever
         return result;
     }
     public static string GetPlayerList(){
-        string as2 = "list";
-        object[] ae = Clients.ToArray();
-        foreach (cliens aj in ae)
+        string list = "list";
+        object[] peers = Clients.ToArray();
+        foreach (ConnectedClient peer in peers)
                     {
-                        as2 += "|" + aj.name;
-                        if (aj.MatchState >= 0)
+                        list += "|" + peer.name;
+                        if (peer.MatchState >= 0)
                         {
-                            as2 += "(游戏中)";
+                            list += "(游戏中)";
                         }
                     }
-                    return as2;
+                    return list;
 
     }
-    public static void qunfs(string nr, bool id)
+    public static void Broadcast(string message, bool withId)
     {
                    
-                object[] ae = Clients.ToArray();
-                foreach (cliens aj in ae)
+                object[] peers = Clients.ToArray();
+                foreach (ConnectedClient peer in peers)
                 {
-                    if(!id){
-                    aj.Connection.Send(System.Text.Encoding.UTF8.GetBytes(nr));
+                    if(!withId){
+                    peer.Connection.Send(System.Text.Encoding.UTF8.GetBytes(message));
                     }else{
-                     aj.Connection.Send(System.Text.Encoding.UTF8.GetBytes(nr + "|" + aj.id));
+                     peer.Connection.Send(System.Text.Encoding.UTF8.GetBytes(message + "|" + peer.id));
                     }
                 }
 
@@ -145,22 +145,21 @@ public class sever
     {
         while (true)
         {
-            cliens newClient = new cliens();
+            ConnectedClient newClient = new ConnectedClient();
             Socket clientSocket = ServerSocket.Accept();
             newClient.Connection = clientSocket;
 
             clientSocket.Send(System.Text.Encoding.UTF8.GetBytes("server|ison"));
-            newClient.reciveThread = new Thread(ReciveMessage);
-            object[] ae = Clients.ToArray();
-            newClient.id = ae.Length > 0 ? ((cliens)ae[ae.Length - 1]).id + 1 : 0;
-            newClient.reciveThread.Start(newClient);
+            newClient.receiveThread = new Thread(ReceiveMessage);
+            object[] peers = Clients.ToArray();
+            newClient.id = peers.Length > 0 ? ((ConnectedClient)peers[peers.Length - 1]).id + 1 : 0;
+            newClient.receiveThread.Start(newClient);
             Clients.Add(newClient);
         }
     }
-    public static void ReciveMessage(object clientSocket)
+    public static void ReceiveMessage(object connectedClient)
     {
-        cliens ae = (cliens)clientSocket;
-        Socket myClientSocket = ae.Connection;
+        ConnectedClient peer = (ConnectedClient)connectedClient;
 
         while (true)
         {
@@ -168,22 +167,22 @@ public class sever
 
             try
             {
-                int receiveNumber = ae.Connection.Receive(ae.m_DataBuffer);
+                int receiveNumber = peer.Connection.Receive(peer.m_DataBuffer);
                 // Zero bytes: the client closed its side, so it leaves as on an error.
                 if (receiveNumber == 0) throw new SocketException((int)SocketError.Disconnecting);
-                opsc = System.Text.Encoding.UTF8.GetString(ae.m_DataBuffer, 0, receiveNumber);
-                clien = ae;
+                LastMessage = System.Text.Encoding.UTF8.GetString(peer.m_DataBuffer, 0, receiveNumber);
+                LastSender = peer;
             }
             catch (Exception ex)
             {
                 Console.WriteLine(ex.Message);
-                if (!Clients.Contains(ae))
+                if (!Clients.Contains(peer))
                 {
                     break;
                 }
-                ae.Connection.Shutdown(SocketShutdown.Both);
-                ae.Connection.Close();
-                Clients.Remove(ae);
+                peer.Connection.Shutdown(SocketShutdown.Both);
+                peer.Connection.Close();
+                Clients.Remove(peer);
 
                 Console.WriteLine("zk");
                 break;

@@ -1,9 +1,9 @@
 using System.Net;
 using System.Net.Sockets;
 using System.Threading;
-public class cliens
+public class ConnectedClient
 {
-    public Thread reciveThread;
+    public Thread receiveThread;
     public IPAddress RemoteIp;
     public Socket Connection;
     public int id;

@@ -2,24 +2,24 @@ using UnityEngine;
 using UnityEngine.UI;
 using System;
 using System.Net;
-public class sever2 : MonoBehaviour
+public class Lobby : MonoBehaviour
 {
     public Text ChatLog;
     public InputField namec;
     public static string NetworkRole = string.Empty;
     public void creat()
     {
-        ChatLog.text = sever.creteserver() + "\n您的IP为" + sever.GetIPAddress();
+        ChatLog.text = Server.CreateServer() + "\n您的IP为" + Server.GetIPAddress();
         if (client.socket != null)
         {
             client.Disconnect();
         }
-        client.creat(IPAddress.Parse(sever.GetIPAddress()), 4399);
+        client.Connect(IPAddress.Parse(Server.GetIPAddress()), 4399);
         NetworkRole = "sever";
     }
     public void JoinServer(InputField d)
     {
-        if (sever.ServerSocket != null)
+        if (Server.ServerSocket != null)
         {
             Disconnect();
         }
@@ -27,14 +27,14 @@ public class sever2 : MonoBehaviour
         {
             client.Disconnect();
         }
-        client.creat(IPAddress.Parse(d.text), 4399);
-        client.socket.Send(System.Text.Encoding.UTF8.GetBytes("messge|" + sever.GetIPAddress() + "加入"));
+        client.Connect(IPAddress.Parse(d.text), 4399);
+        client.socket.Send(System.Text.Encoding.UTF8.GetBytes("messge|" + Server.GetIPAddress() + "加入"));
         NetworkRole = "client";
     }
     public void Disconnect()
     {
-        if (sever.ServerSocket != null)
-            ChatLog.text = sever.offsever();
+        if (Server.ServerSocket != null)
+            ChatLog.text = Server.CloseServer();
         if (client.socket != null)
         {
             client.Disconnect();
@@ -43,52 +43,52 @@ public class sever2 : MonoBehaviour
     }
     void FixedUpdate()
     {
-        if (sever.ServerSocket != null && sever.opsc != string.Empty)
+        if (Server.ServerSocket != null && Server.LastMessage != string.Empty)
         {
-            string[] gs;
+            string[] parts;
             try
             {
-                gs = sever.opsc.Split('|');
+                parts = Server.LastMessage.Split('|');
             }
             catch
             {
-                sever.opsc = string.Empty;
+                Server.LastMessage = string.Empty;
                 return;
             }
 
-            if (gs.Length > 1)
+            if (parts.Length > 1)
             {
 
             }
             else
             {
-                sever.opsc = string.Empty;
+                Server.LastMessage = string.Empty;
                 return;
             }
-            if (gs[0] == "messge")//文本接收
+            if (parts[0] == "messge")//文本接收
             {
-                ChatLog.text += "\n" + gs[1];
+                ChatLog.text += "\n" + parts[1];
             }
-            if (gs[0] == "join")
+            if (parts[0] == "join")
             {
-                ChatLog.text += "\n" + sever.clien.RemoteIp.ToString() + "加入游戏";
+                ChatLog.text += "\n" + Server.LastSender.RemoteIp.ToString() + "加入游戏";
             }
-            if (gs[0] == "say")
+            if (parts[0] == "say")
             {
-                sever.qunfs(sever.opsc,false);
+                Server.Broadcast(Server.LastMessage,false);
             }
-            if (gs[0] == "beg")
+            if (parts[0] == "beg")
             {
-                sever.qunfs(sever.opsc, true);
+                Server.Broadcast(Server.LastMessage, true);
             }
-            sever.opsc = string.Empty;
+            Server.LastMessage = string.Empty;
         }
         if (client.socket != null && client.lastMessage != string.Empty)
         {
-            string[] sd;
+            string[] parts;
             try
             {
-                sd = client.lastMessage.Split('|');
+                parts = client.lastMessage.Split('|');
             }
             catch
             {
@@ -96,7 +96,7 @@ public class sever2 : MonoBehaviour
                 return;
             }
 
-            if (sd.Length > 1)
+            if (parts.Length > 1)
             {
 
             }
@@ -105,16 +105,16 @@ public class sever2 : MonoBehaviour
                 client.lastMessage = string.Empty;
                 return;
             }
-            if (sd[0] == "say")
+            if (parts[0] == "say")
             {
-                ChatLog.text += "\n" + sd[1];
+                ChatLog.text += "\n" + parts[1];
             }
-            int rtsx;
-            if (sd[0] == "beg" && sd.Length > 3 && int.TryParse(sd[2], out rtsx))
+            int rounds;
+            if (parts[0] == "beg" && parts.Length > 3 && int.TryParse(parts[2], out rounds))
             {
                 PlayerPrefs.SetInt("bl", 0);
                 PlayerPrefs.SetInt("gr", 0);
-                PlayerPrefs.SetString("map", sd[1]);
+                PlayerPrefs.SetString("map", parts[1]);
                 if (NetworkRole == "client")
                 {
                     PlayerPrefs.SetString("zy", "bl");
@@ -124,10 +124,10 @@ public class sever2 : MonoBehaviour
                     PlayerPrefs.SetString("zy", "gr");
                 }
 
-                PlayerPrefs.SetInt("rtsx", rtsx);
+                PlayerPrefs.SetInt("rtsx", rounds);
 
                 PlayerPrefs.SetString("ms", "pvp");
-                PlayerPrefs.SetString("wdid", sd[3]);
+                PlayerPrefs.SetString("wdid", parts[3]);
                 Application.LoadLevel(1);
             }
             client.lastMessage = string.Empty;
@@ -143,53 +143,53 @@ public class sever2 : MonoBehaviour
         }
         else
         {
-            bool hp = true;
+            bool unanswered = true;
 
             ChatLog.text += "\n" + namec.text + ":" + s.text;
             if (s.text == "你好" || s.text == "hi" || s.text == "HI" || s.text == "Hello" || s.text == "出来" || s.text == "滚出来")
             {
                 ChatLog.text += "\n系统：你♂好♂";
-                hp = false;
+                unanswered = false;
             }
             if (s.text == "Ass we can" || s.text == "van" || s.text == "♂"
                 || s.text == "比利" || s.text == "哲学")
             {
                 ChatLog.text += "\n系统：快去捡肥皂";
-                hp = false;
+                unanswered = false;
             }
             if (s.text == "搞事" || s.text == "搞事情")
             {
                 ChatLog.text += "\n系统：你先去吧";
-                hp = false;
+                unanswered = false;
             }
             if (s.text == "汉克最帅" || s.text == "Rook最帅")
             {
                 ChatLog.text += "\n系统：瞎说什么大实话";
-                hp = false;
+                unanswered = false;
             }
             if (s.text == "你带把吗")
             {
                 ChatLog.text += "\n系统：莫非你不带♂";
-                hp = false;
+                unanswered = false;
             }
             if (s.text == "cylatix" || s.text == "谁是汉克")
             {
                 ChatLog.text += "\n系统：天下最帅的人";
-                hp = false;
+                unanswered = false;
             }
             if(s.text == "你是谁制造的"){
                 ChatLog.text += "\n系统：一丢的♂遇上一丢♂，あ，就这样诞生了";
-                hp = false;
+                unanswered = false;
             }
             if(s.text == "你是什么机器人" || s.text == "机器人" || s.text == "机器人？"){
                 ChatLog.text += "\n系统：色情机器人";
-                hp = false;
+                unanswered = false;
             }
             if(s.text == "苍老师" || s.text == "苍井空" || s.text == "小泽玛利亚"){
                                 ChatLog.text += "\n系统：我不认识真的真的";
-                hp = false;
+                unanswered = false;
             }
-            if(hp)
+            if(unanswered)
             {
             int reply = UnityEngine.Random.Range(1,18);
             if(reply == 1){
