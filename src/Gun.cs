@@ -29,27 +29,27 @@ public class Gun : UnityEngine.MonoBehaviour
 
 
 
-    public static void lodgun(string wq2) {
+    public static void LoadGuns(string guns) {
         foreach (Gun i in UiManager.main.Weapons)
         {
             Destroy(i.gameObject);
         }
       
 
-        string wq = wq2 + Bootstrap.main.wgun;
-        UiManager.main.SavedLoadout = wq;
-        string[] qw  = wq.Split('|');
-        Debug.Log(qw[0]);
-        UiManager.main.Weapons= new Gun[qw.Length];
+        string loadout = guns + Bootstrap.main.wgun;
+        UiManager.main.SavedLoadout = loadout;
+        string[] names  = loadout.Split('|');
+        Debug.Log(names[0]);
+        UiManager.main.Weapons= new Gun[names.Length];
 
-        int zxh = 0;
-        foreach (string i in qw)
+        int index = 0;
+        foreach (string i in names)
         {
 
-            UiManager.main.Weapons[zxh] = ((GameObject)UnityEngine.Object.Instantiate(Resources.Load("Guns/" + i), Camera.main.transform, false)).GetComponent<Gun>();
-            UiManager.main.Weapons[zxh].animator = UiManager.main.Weapons[zxh].GetComponent<Animator>();
-            UiManager.main.Weapons[zxh].uiManager = UiManager.main;
-            zxh++;
+            UiManager.main.Weapons[index] = ((GameObject)UnityEngine.Object.Instantiate(Resources.Load("Guns/" + i), Camera.main.transform, false)).GetComponent<Gun>();
+            UiManager.main.Weapons[index].animator = UiManager.main.Weapons[index].GetComponent<Animator>();
+            UiManager.main.Weapons[index].uiManager = UiManager.main;
+            index++;
 
         }
         UiManager.main.EquipWeapon(0);
@@ -60,9 +60,9 @@ public class Gun : UnityEngine.MonoBehaviour
 
 
 
-    public void ResetIfNotNamed(string sd)
+    public void ResetIfNotNamed(string objectName)
     {
-        if (Soldier.main.next.name == sd)
+        if (Soldier.main.next.name == objectName)
         {
             return;
         }
@@ -71,11 +71,11 @@ public class Gun : UnityEngine.MonoBehaviour
 
     
 
-    public void SpawnProjectile(string dcqdx)
+    public void SpawnProjectile(string resourceName)
     {
-        if(dcqdx!=null)
+        if(resourceName!=null)
         {
-            UnityEngine.Object.Instantiate(Resources.Load("Guns/" + dcqdx), Soldier.main.transform.position + Soldier.main.transform.rotation*new Vector3(0,0,1),Quaternion.Euler(new Vector3(-90,0,0)));
+            UnityEngine.Object.Instantiate(Resources.Load("Guns/" + resourceName), Soldier.main.transform.position + Soldier.main.transform.rotation*new Vector3(0,0,1),Quaternion.Euler(new Vector3(-90,0,0)));
            
             magazine--;
 
@@ -193,11 +193,11 @@ public class Gun : UnityEngine.MonoBehaviour
 
 
 
-    public void Trigger(string czx)
+    public void Trigger(string action)
     {
-            animator.SetBool(czx,false);
+            animator.SetBool(action,false);
        
-            animator.SetBool(czx, true);
+            animator.SetBool(action, true);
      
     }
 
@@ -242,7 +242,7 @@ public class Gun : UnityEngine.MonoBehaviour
                        
                         int damage = (int)(damages[id] * UnityEngine.Random.Range(0.75f,1.25f));
 
-                        if (target.Target != (GameObject)  uiManager.fpsmen.gameObject)
+                        if (target.Target != uiManager.fpsmen.gameObject)
                         {
                             target.Target = uiManager.fpsmen.gameObject;
                         }
