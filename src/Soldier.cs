@@ -25,8 +25,8 @@ public class Soldier : MonoBehaviour
     public Vector3 back;//返回位置
     public GameObject SpareObject;
     public GameObject SecondaryObject;
-    float gd;
-    int bs2;
+    float fallSpeed;
+    int footstepIndex;
     public bool fire;
     public bool inter;
     public bool IsConverted;//传染
@@ -73,12 +73,12 @@ public class Soldier : MonoBehaviour
             main = this;
         }
     }
-    public void ApplyModel(GameObject s,AudioClip yx){
-        AudioPlayer.PlayOneShot(yx);
-        CurrentFireSound = yx;
-        CurrentWeapon = s;
+    public void ApplyModel(GameObject model,AudioClip sound){
+        AudioPlayer.PlayOneShot(sound);
+        CurrentFireSound = sound;
+        CurrentWeapon = model;
         if(!IsPlayer){
-            GameObject w = Instantiate (s ,transform ,false) as GameObject ;
+            GameObject w = Instantiate (model ,transform ,false);
             w.gameObject.SetActive(true);
             BodyAnimator.gameObject.SetActive(false);
             BodyAnimator = w.GetComponent<Animator>();
@@ -88,7 +88,7 @@ public class Soldier : MonoBehaviour
             生化.main.Portraits[1].sprite = 生化.main.Sprites[1];
             生化.RefreshCounts();
              生化.main.ZombieSpawner.SetActive(true);
-            Gun.lodgun(s.name);
+            Gun.LoadGuns(model.name);
             UiManager.main.BagIcons[3].gameObject.SetActive(false);
         }
     }
@@ -112,25 +112,25 @@ public class Soldier : MonoBehaviour
     {
         //判断目标
 
-        GameObject ja = Target;
+        GameObject nearest = Target;
         if (Vector3.Distance(transform.position, Target.transform.position) < 2 && Target.gameObject != gameObject && Target.GetComponent<Soldier>().Team != Team)
         {
             return;
         }
-        float jl = 1000;
-                foreach (Soldier  aj in FindObjectsOfType<Soldier>())
+        float nearestDistance = 1000;
+                foreach (Soldier  soldier in FindObjectsOfType<Soldier>())
                 {
-                    if (aj.Team != Team && aj.gameObject != gameObject)
+                    if (soldier.Team != Team && soldier.gameObject != gameObject)
                     {
-                        float jl2 = Vector3.Distance(transform.position, aj.transform.position);
-                        if (jl2 < jl)
+                        float distance = Vector3.Distance(transform.position, soldier.transform.position);
+                        if (distance < nearestDistance)
                         {
-                            jl = jl2;
-                            ja = aj.gameObject;
+                            nearestDistance = distance;
+                            nearest = soldier.gameObject;
                         }
                     }
                 }
-                    Target = ja.gameObject;
+                    Target = nearest.gameObject;
             
     }
     void FixedUpdate()
@@ -186,29 +186,29 @@ public class Soldier : MonoBehaviour
                     if (fire)
                     {
                         fire = false;
-                        Soldier dbxlr0 = hit.transform.gameObject.GetComponent<Soldier>();
-                        if (dbxlr0 != null)
+                        Soldier victim = hit.transform.gameObject.GetComponent<Soldier>();
+                        if (victim != null)
                         {
 
                             if (!IsConverted)
                             {
-                                if (dbxlr0.Health > 0)
+                                if (victim.Health > 0)
                                 {
 
-                                    int l = (int)(Damage * UnityEngine.Random.Range(0.75f, 1.25f));
-                                    if (!dbxlr0.IsTargetImmune && dbxlr0.Target != gameObject)
+                                    int damage = (int)(Damage * UnityEngine.Random.Range(0.75f, 1.25f));
+                                    if (!victim.IsTargetImmune && victim.Target != gameObject)
                                     {
-                                        dbxlr0.Target = gameObject;
+                                        victim.Target = gameObject;
                                     }
                                     else
                                     {
-                                        dbxlr0.FindNearestEnemy();
+                                        victim.FindNearestEnemy();
                                     }
-                                    dbxlr0.TakeDamage(l);
+                                    victim.TakeDamage(damage);
                                     AudioPlayer.PlayOneShot(FireSound);
-                                    if (dbxlr0.Health <= 0)
+                                    if (victim.Health <= 0)
                                     {
-                                        if(dbxlr0.IsPlayer){//杀多少人记录
+                                        if(victim.IsPlayer){//杀多少人记录
                                             Ui.DeathCount++;
                                         }
                                         if(Team == "保卫者"){
@@ -232,23 +232,23 @@ public class Soldier : MonoBehaviour
                                     Debug.Log(hit.distance);                        
                                 Debug.Log(gameObject.name);   
 
-                                        Debug.Log(dbxlr0);   
-                                    dbxlr0.Team = Team;
-                                    dbxlr0.ApplyModel(CurrentWeapon,CurrentFireSound);
-                                    dbxlr0.Health = ConvertedHealth;
-                                    dbxlr0.AttackRange = AttackRange;
-                                    dbxlr0.ConvertedHealth = ConvertedHealth;
-                                    dbxlr0.IsConverted = true;
-                                    dbxlr0.IsTargetImmune = IsTargetImmune;
-                                    dbxlr0.IsSpecial = IsSpecial;
-                                    if (dbxlr0.NavAgent != null){
-                                        dbxlr0.NavAgent.enabled = true;
+                                        Debug.Log(victim);   
+                                    victim.Team = Team;
+                                    victim.ApplyModel(CurrentWeapon,CurrentFireSound);
+                                    victim.Health = ConvertedHealth;
+                                    victim.AttackRange = AttackRange;
+                                    victim.ConvertedHealth = ConvertedHealth;
+                                    victim.IsConverted = true;
+                                    victim.IsTargetImmune = IsTargetImmune;
+                                    victim.IsSpecial = IsSpecial;
+                                    if (victim.NavAgent != null){
+                                        victim.NavAgent.enabled = true;
                                     }
 
-                                    dbxlr0.FindNearestEnemy();
-                                    dbxlr0.IsStationary = IsStationary;
+                                    victim.FindNearestEnemy();
+                                    victim.IsStationary = IsStationary;
                                     FindNearestEnemy();
-                                    dbxlr0.TakeDamage(0);
+                                    victim.TakeDamage(0);
                                 }
                             }
                             if (生化.main != null)
@@ -263,11 +263,11 @@ public class Soldier : MonoBehaviour
                         }
                         else
                         {
-                            GameObject hz = Instantiate(ImpactEffects[0]) as GameObject;
-                            hz.transform.position = hit.point;
-                            hz.transform.rotation = Quaternion.Euler(transform.localEulerAngles.x, transform.localEulerAngles.y, 0);
-                            hz.transform.position -= hz.transform.rotation * new Vector3(0, 0.0175f, 0.0175f);
-                            hz.SetActive(true);
+                            GameObject impact = Instantiate(ImpactEffects[0]);
+                            impact.transform.position = hit.point;
+                            impact.transform.rotation = Quaternion.Euler(transform.localEulerAngles.x, transform.localEulerAngles.y, 0);
+                            impact.transform.position -= impact.transform.rotation * new Vector3(0, 0.0175f, 0.0175f);
+                            impact.SetActive(true);
                         }
                     }
                 }
@@ -310,11 +310,11 @@ public class Soldier : MonoBehaviour
                         }
                     if (!AudioPlayer.isPlaying)
                     {
-                        AudioPlayer.PlayOneShot(Ui.FootstepClips[bs2]);
-                        bs2++;
-                        if (bs2 >= Ui.FootstepClips.Length)
+                        AudioPlayer.PlayOneShot(Ui.FootstepClips[footstepIndex]);
+                        footstepIndex++;
+                        if (footstepIndex >= Ui.FootstepClips.Length)
                         {
-                            bs2 = 0;
+                            footstepIndex = 0;
                         }
                     }
 
@@ -336,13 +336,13 @@ public class Soldier : MonoBehaviour
             {
                 if (next != null)
                 {
-                    gd = 0;
+                    fallSpeed = 0;
 
                 }
 
                 next = null;
 
-                gd += -Physics.gravity.y * Time.fixedDeltaTime / 2;
+                fallSpeed += -Physics.gravity.y * Time.fixedDeltaTime / 2;
             }
         }
 
@@ -350,8 +350,7 @@ public class Soldier : MonoBehaviour
     public void lookat()
     {
         transform.LookAt(Target.transform);
-        Vector3 oi = transform.eulerAngles;
-        transform.eulerAngles = new Vector3(0, oi.y, 0);
+        transform.eulerAngles = new Vector3(0, transform.eulerAngles.y, 0);
     }
     void OnControllerColliderHit(ControllerColliderHit hit)
     {
@@ -362,10 +361,10 @@ public class Soldier : MonoBehaviour
             {
                 Ui.juax = false;
             }
-            if (gd > 5)
+            if (fallSpeed > 5)
             {
-                TakeDamage(((int)gd - 2) * 2);
-                gd = 0;
+                TakeDamage(((int)fallSpeed - 2) * 2);
+                fallSpeed = 0;
             }
             if (IsPlayer)
             {
@@ -380,14 +379,14 @@ public class Soldier : MonoBehaviour
     {
         GetComponent<Animator>().SetBool("ss", false);
     }
-    public void TakeDamage(int l3)
+    public void TakeDamage(int damage)
     {
         AudioPlayer.PlayOneShot(UiManager.main.ssdy);
         //教程无敌判断
         if (IsPlayer && Ui.InvulnerableTicks > 0)
         {
             Ui.HealthText.text = Convert.ToString(Health);
-            Ui.HealthBar.value = (float)Health;
+            Ui.HealthBar.value = Health;
             return;
         }
         if (IsPlayer)
@@ -397,11 +396,11 @@ public class Soldier : MonoBehaviour
                 return;
             }
         }
-        Health -= l3;
+        Health -= damage;
         if (IsPlayer)
         {
 
-            if (l3 != 0)
+            if (damage != 0)
             {
                 Ui.Speaker.PlayOneShot(HurtSound);
             }
@@ -425,7 +424,7 @@ public class Soldier : MonoBehaviour
                 }
             }
             Ui.HealthText.text = Convert.ToString(Health);
-            Ui.HealthBar.value = (float)Health;
+            Ui.HealthBar.value = Health;
         }
         else
         {
