@@ -126,7 +126,7 @@ public class UiManager : MonoBehaviour
         map[x.value].SetActive(true);
     }
     public void LoadBag(string d){
-        Gun.lodgun(PlayerPrefs.GetString("bag"+d));
+        Gun.LoadGuns(PlayerPrefs.GetString("bag"+d));
         BagIcons[0].sprite=Weapons[0].crosshairAlt;
         BagIcons[1].sprite=Weapons[1].crosshairAlt;
         BagIcons[2].sprite=Weapons[2].crosshairAlt;
@@ -170,26 +170,25 @@ public class UiManager : MonoBehaviour
             mLastFrameTime = TickToMilliSec(System.DateTime.Now.Ticks);
             
         }
-        // fps is frames divided by elapsed seconds. For example, 120 frames over 2000 ms gives 60.
+        // mLastFps is frames divided by elapsed seconds. For example, 120 frames over 2000 ms gives 60.
         if (tick - mLastFrameTime >= 1000) {
-            long fps =
+            mLastFps =
                 (long)((mFrameCount * 1.0f) / ((tick - mLastFrameTime) / 1000.0f));
-            mLastFps = fps;
             mFrameCount = 0;
             mLastFrameTime = tick;
         }
     }
-    public GameObject SpawnUnit(string zy){
+    public GameObject SpawnUnit(string team){
         GameObject g=Instantiate(Bootstrap.player2Object);
         
         Soldier m=g.GetComponent<Soldier>();
-        m.Team=zy;
+        m.Team=team;
         if(LocalUnit==null){
             LocalUnit=fpsmen.GetComponent<Soldier>();
         }
         // A bot on the local player's team starts at saved slot 0. Other bots keep the back
         // position copied from the template.
-        if(zy==LocalUnit.Team){
+        if(team==LocalUnit.Team){
             g.transform.position=SavedPositions[0];
         g.transform.rotation=transform.rotation;
         m.back=SavedPositions[0];
@@ -200,12 +199,12 @@ public class UiManager : MonoBehaviour
        
         // The team's model replaces the body, and BodyAnimator is repointed to it so later
         // animation calls reach the visible model.
-        if(zy=="潜伏者"){
+        if(team=="潜伏者"){
             m.BodyAnimator.gameObject.SetActive(false);
             m.SpareObject.gameObject.SetActive(true);
             m.BodyAnimator=m.SpareObject.GetComponent<Animator>();
         }
-        if(zy=="保卫者"){
+        if(team=="保卫者"){
             m.BodyAnimator.gameObject.SetActive(false);
             m.SecondaryObject.gameObject.SetActive(true);
             m.BodyAnimator=m.SecondaryObject.GetComponent<Animator>();
@@ -221,13 +220,13 @@ public class UiManager : MonoBehaviour
             Panels[5].SetActive(false);
         }
     }
-    public static bool sfsxb=true;
+    public static bool scoreboardEnabled=true;
     /// <summary>
-    /// The mode components clear sfsxb and write these fields themselves. fps[1] always shows the
-    /// local player's team.
+    /// The mode components clear scoreboardEnabled and write these fields themselves. fps[1] always
+    /// shows the local player's team.
     /// </summary>
     public void RefreshScoreboard(){
-        if(sfsxb==false){
+        if(scoreboardEnabled==false){
             return;
         }
         if(LocalUnit.Team=="保卫者"){
@@ -243,7 +242,7 @@ public class UiManager : MonoBehaviour
     /// One millisecond is 10,000 ticks.
     /// </summary>
     public static long TickToMilliSec(long tick) {
-        return (long)(tick / System.TimeSpan.TicksPerMillisecond);
+        return tick / System.TimeSpan.TicksPerMillisecond;
     }
     public void SavePosition(int d){
         SavedPositions[d]=fpsmen.transform.localPosition;
@@ -261,11 +260,11 @@ public class UiManager : MonoBehaviour
         }
         EquipWeapon(WeaponIndex);
     }
-    public void ShowKillFeed(string n1,string n2){
-        // The template needs at least two Text children, which get n1 then n2.
+    public void ShowKillFeed(string killer,string victim){
+        // The template needs at least two Text children, which get killer then victim.
         GameObject g=Instantiate(Panels[3],Panels[2].transform);
-        g.GetComponentsInChildren<Text>()[0].text=n1;
-        g.GetComponentsInChildren<Text>()[1].text=n2;
+        g.GetComponentsInChildren<Text>()[0].text=killer;
+        g.GetComponentsInChildren<Text>()[1].text=victim;
         g.SetActive(true);
     }
     public void EquipWeapon(int id){
@@ -273,8 +272,8 @@ public class UiManager : MonoBehaviour
         Weapons[id].gameObject.SetActive(true);
         Weapons[id].Equip();
     }
-    public void SetWeaponSpeed(float sd){
-        Weapons[WeaponIndex].animator.speed=sd;
+    public void SetWeaponSpeed(float speed){
+        Weapons[WeaponIndex].animator.speed=speed;
     }
     public void HideAllWeapons(){
         foreach (Gun x in Weapons){
@@ -299,9 +298,9 @@ public class UiManager : MonoBehaviour
         CurrentGun.shellObject.SetActive(true);
     }
     public void SpawnFloatingText(int x){
-        GameObject de=Instantiate(FloatingTextPrefab,this.transform);
-        de.GetComponent<FloatingText>().Message="-"+System.Convert.ToString(x);
-        de.SetActive(true);
+        GameObject floating=Instantiate(FloatingTextPrefab,this.transform);
+        floating.GetComponent<FloatingText>().Message="-"+System.Convert.ToString(x);
+        floating.SetActive(true);
     }
     public void ResetFire(){
         firez=false;
@@ -346,12 +345,12 @@ public class UiManager : MonoBehaviour
             }
         }
     }
-    public void RotateView(RectTransform s2){
+    public void RotateView(RectTransform knob){
         // Yaw goes on the body and pitch on the camera, based on the drag change since the last
         // call. A 20-unit move right at sensitivity 1 turns 2 degrees.
-        fpsmen.transform.localEulerAngles = new Vector3(0,  fpsmen.transform.localEulerAngles.y + ((s2.anchoredPosition - lastLookPosition).x / 10) * LookSensitivity.value,0);
-        fpsca.transform.localEulerAngles = new Vector3(fpsca.transform.localEulerAngles.x - ((s2.anchoredPosition - lastLookPosition).y / 10) * LookSensitivity.value, 0, 0);
-        lastLookPosition= s2.anchoredPosition;
+        fpsmen.transform.localEulerAngles = new Vector3(0,  fpsmen.transform.localEulerAngles.y + ((knob.anchoredPosition - lastLookPosition).x / 10) * LookSensitivity.value,0);
+        fpsca.transform.localEulerAngles = new Vector3(fpsca.transform.localEulerAngles.x - ((knob.anchoredPosition - lastLookPosition).y / 10) * LookSensitivity.value, 0, 0);
+        lastLookPosition= knob.anchoredPosition;
     }
     /// <summary>
     /// A jump is blocked while rising (jump) or falling (juax) and lasts 20 rising steps.
@@ -393,11 +392,11 @@ public class UiManager : MonoBehaviour
             HeightStep=0-HeightStep;
         }
     }
-    public void TriggerAction(string names){
+    public void TriggerAction(string action){
         if(CurrentGun!=null){
             CurrentGun.ResetPose();
-            CurrentGun.animator.SetBool(names,true);
-            if(names=="c1"){
+            CurrentGun.animator.SetBool(action,true);
+            if(action=="c1"){
                 CurrentGun.OnEmpty();
             }
             firez=true;
@@ -516,7 +515,7 @@ public class UiManager : MonoBehaviour
                 InvulnerableTicks=300;
                 LocalUnit.TakeDamage(0);
                 MoveController.enabled=true;
-                Gun.lodgun(SavedLoadout);
+                Gun.LoadGuns(SavedLoadout);
                 RestorePosition(0);
             }
         }else{
@@ -589,24 +588,24 @@ public class UiManager : MonoBehaviour
     /// disabled first. If nobody is alive, nothing changes.
     /// </summary>
     public void FollowRandomSurvivor(){
-        System.Collections.ArrayList arr=new System.Collections.ArrayList();
+        System.Collections.ArrayList survivors=new System.Collections.ArrayList();
         foreach(Soldier x in FindObjectsOfType<Soldier>()){
             if(x.Health>0){
-                arr.Add(x);
+                survivors.Add(x);
             }
         }
-        if(arr.Count!=0){
-        int sz=Random.Range(0,arr.Count);
+        if(survivors.Count!=0){
+        int pick=Random.Range(0,survivors.Count);
         Panels[6].SetActive(true);
-        fps[3].text=((Soldier)(arr[sz])).name;
-        ((Soldier)(arr[sz])).myca.clearFlags=defaultClearFlags;
+        fps[3].text=((Soldier)(survivors[pick])).name;
+        ((Soldier)(survivors[pick])).myca.clearFlags=defaultClearFlags;
         if(spectatorCamera==null){
             Camera.main.enabled=false;
         }else{
             spectatorCamera.enabled=false;
         }
-        ((Soldier)(arr[sz])).myca.enabled=true;
-        spectatorCamera=((Soldier)(arr[sz])).myca;
+        ((Soldier)(survivors[pick])).myca.enabled=true;
+        spectatorCamera=((Soldier)(survivors[pick])).myca;
         }
     }
 }

@@ -11,30 +11,30 @@ public class 歼灭 : MonoBehaviour
         UiManager.main.RoundLimit=999;
         main=this;
         UiManager.main.end.text="0/1";
-        UiManager.sfsxb=false;
+        UiManager.scoreboardEnabled=false;
         foreach(Soldier x in FindObjectsOfType<Soldier>()){
                 x.DestroyOnDeath=true;
         }
         RefreshCounts();
     }
     public void RefreshCounts(){
-         int yb=0;
-        int js=0;
+         int ambushers=0;
+        int defenders=0;
         foreach(Soldier x in FindObjectsOfType<Soldier>()){
-            if(x.Team=="潜伏者"&&x.Health>0)yb++;
-            if(x.Team=="保卫者"&&x.Health>0)js++;
+            if(x.Team=="潜伏者"&&x.Health>0)ambushers++;
+            if(x.Team=="保卫者"&&x.Health>0)defenders++;
         }
         if(Soldier.main.Team=="潜伏者"){
-            UiManager.main.fps[1].text=yb.ToString();
-            UiManager.main.fps[2].text=js.ToString();
+            UiManager.main.fps[1].text=ambushers.ToString();
+            UiManager.main.fps[2].text=defenders.ToString();
         }else{
-            UiManager.main.fps[1].text=js.ToString();
-            UiManager.main.fps[2].text=yb.ToString();
+            UiManager.main.fps[1].text=defenders.ToString();
+            UiManager.main.fps[2].text=ambushers.ToString();
         }
         // No living 潜伏者 means a DefenderCount win.
-        if(yb==0)
+        if(ambushers==0)
         UiManager.main.DefenderCount=999;
-        if(js==0)
+        if(defenders==0)
         UiManager.main.AmbusherCount=999;
     }
 }

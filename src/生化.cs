@@ -25,7 +25,7 @@ public class 生化 : MonoBehaviour
         main=this;
         Bootstrap.main.roleImage.sprite=TitleSprite;
         UiManager.main.end.text="0/1";
-        UiManager.sfsxb=false;
+        UiManager.scoreboardEnabled=false;
         foreach(Soldier x in FindObjectsOfType<Soldier>()){
             initialCount++;
             x.Team="佣兵";
@@ -40,15 +40,15 @@ public class 生化 : MonoBehaviour
         RefreshCounts();
     }
     public static void RefreshCounts(){
-        // wy is the start count minus the survivors from the last refresh. For example, 10 at
+        // fallen is the start count minus the survivors from the last refresh. For example, 10 at
         // start and 7 last time gives 3, so damage is 34+15=49.
-        int wy=main.initialCount-MercenaryCount;
+        int fallen=main.initialCount-MercenaryCount;
          MercenaryCount=0;
         ZombieCount=0;
         foreach(Soldier x in FindObjectsOfType<Soldier>()){
             if(x.Team=="佣兵"&&x.Health>0){
                 MercenaryCount++;
-                x.Damage=34+wy*5;
+                x.Damage=34+fallen*5;
             }
             if(x.Team=="僵尸"&&x.Health>0){
                 ZombieCount++;

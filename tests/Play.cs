@@ -10,7 +10,7 @@ public abstract class Play : IDisposable
 {
     protected Play()
     {
-        UiManager.sfsxb = true;
+        UiManager.scoreboardEnabled = true;
         UiManager.jump = false;
         gameclient.pendingEvent = "null";
         Lobby.NetworkRole = string.Empty;
