@@ -53,18 +53,18 @@ public class Bootstrap : UnityEngine.MonoBehaviour
                 team2Dropdown.value = 1;
                 player1Object.GetComponent<Soldier>().Team = "保卫者";
              uiObject.GetComponent<UiManager>().SwapSkin();
-                Soldier vs= player2Object.GetComponent<Soldier>();
-                vs.Team = "潜伏者";
+                Soldier bot= player2Object.GetComponent<Soldier>();
+                bot.Team = "潜伏者";
               player2Object.transform.position = player1Object.transform.localPosition;
                 player2Object.transform.rotation = transform.rotation;
 
-              player1Object.transform.position =vs.back;
+              player1Object.transform.position =bot.back;
                 player1Object.transform.eulerAngles =new Vector3(0,180,0);
 
 
                 player2Object.transform.position =   ui.SavedPositions[0];
-                vs.BodyAnimator.gameObject.SetActive(false);
-                vs.SpareObject.gameObject.SetActive(true);
+                bot.BodyAnimator.gameObject.SetActive(false);
+                bot.SpareObject.gameObject.SetActive(true);
                 roleImage.sprite = roleSprite;
              
             }

@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 public class FloatingText : MonoBehaviour
 {
-    float djs = 60;
+    float framesLeft = 60;
     public string Message;
     public Text Label;
     public Image LabelImage;
@@ -18,20 +18,20 @@ public class FloatingText : MonoBehaviour
 
     void FixedUpdate()
     {
-        djs--;
+        framesLeft--;
         if (Label != null)
         {
-            Color dk = Label.color;
-            dk.a = (255 - (120 - djs)) / 255;
-            Label.color = dk;
+            Color color = Label.color;
+            color.a = (255 - (120 - framesLeft)) / 255;
+            Label.color = color;
         }
         else
         {
-            Color dk = LabelImage.color;
-            dk.a = (200 - (120 - djs)) / 255;
-            LabelImage.color = dk;
+            Color color = LabelImage.color;
+            color.a = (200 - (120 - framesLeft)) / 255;
+            LabelImage.color = color;
         }
-        if (djs <= 1)
+        if (framesLeft <= 1)
         {
             Destroy(gameObject);
         }

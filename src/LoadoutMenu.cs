@@ -22,11 +22,11 @@ public class LoadoutMenu : MonoBehaviour
     public string nowbag;
     public Text[] SlotLabels;
     public int ActiveBagSlot;
-    public void SetActiveBagSlot(int wa){
-        ActiveBagSlot=wa;
+    public void SetActiveBagSlot(int slot){
+        ActiveBagSlot=slot;
     }
-    public void AssignItem(GameObject nr){
-        BagItems[ActiveBagSlot] = nr.name;
+    public void AssignItem(GameObject item){
+        BagItems[ActiveBagSlot] = item.name;
         // The three names are joined with '|' and split back apart by LoadBag.
         PlayerPrefs.SetString("bag"+nowbag,BagItems[0] + "|"+BagItems[1]+"|"+BagItems[2]);
          try
@@ -48,19 +48,19 @@ public class LoadoutMenu : MonoBehaviour
 
         }
     }
-    public void LoadBag(string l)
+    public void LoadBag(string bag)
     {
 
-        string SC = PlayerPrefs.GetString("bag"+l);
+        string saved = PlayerPrefs.GetString("bag"+bag);
         // An unset bag gets a default loadout, which is saved so the game scene finds it.
-        if (SC == string.Empty)
+        if (saved == string.Empty)
         {
-            PlayerPrefs.SetString("bag"+l, "m4a1ls|xl|kukri_beast");
-            SC = "m4a1ls|xl|kukri_beast";
+            PlayerPrefs.SetString("bag"+bag, "m4a1ls|xl|kukri_beast");
+            saved = "m4a1ls|xl|kukri_beast";
         }
-        nowbag=l;
+        nowbag=bag;
         // Fewer than three parts throw inside the try below.
-        BagItems= SC.Split('|');
+        BagItems= saved.Split('|');
 
         try
         {
@@ -118,23 +118,23 @@ public class LoadoutMenu : MonoBehaviour
     {
         PlayerPrefs.SetString(pendingKey, s);
     }
-    public void AddAmbusher(GameObject mb)
+    public void AddAmbusher(GameObject template)
     {
         // Each team is capped at 3 bots, and new entries go to the top of the list.
         if (ambusherCount < 3)
         {
-            GameObject g = Instantiate(mb, Slots[1].transform);
+            GameObject g = Instantiate(template, Slots[1].transform);
             g.SetActive(true);
             g.transform.SetSiblingIndex(0);
             ambusherCount++;
             
         }
     }
-    public void AddDefender(GameObject mb)
+    public void AddDefender(GameObject template)
     {
         if (defenderCount < 3)
         {
-            GameObject g = Instantiate(mb, Slots[0].transform);
+            GameObject g = Instantiate(template, Slots[0].transform);
             g.SetActive(true);
             g.transform.SetSiblingIndex(0);
             defenderCount++;
@@ -142,14 +142,14 @@ public class LoadoutMenu : MonoBehaviour
 
         }
     }
-    public void cutbl(GameObject me)
+    public void cutbl(GameObject entry)
     {
-        Destroy(me);
+        Destroy(entry);
         ambusherCount--;
     }
-    public void cutgr(GameObject me)
+    public void cutgr(GameObject entry)
     {
-        Destroy(me);
+        Destroy(entry);
         defenderCount--;
     }
 }

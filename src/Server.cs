@@ -29,8 +29,7 @@ public class Server
     {
 
         string found = string.Empty;
-        string name = Dns.GetHostName();
-        IPAddress[] addresses = Dns.GetHostAddresses(name);
+        IPAddress[] addresses = Dns.GetHostAddresses(Dns.GetHostName());
         foreach (IPAddress ipa in addresses)
         {
             // Only IPv4 can be bound below; a loopback address is taken only when nothing else is.

@@ -106,9 +106,8 @@ public class badge : UnityEngine.MonoBehaviour
         }
         if(parts[0]== "#color")
         { 
-          UnityEngine.Color color = ParseColor(parts[1]);
+            pendingColor = ParseColor(parts[1]);
             pendingFlags[0] = true;
-            pendingColor = color;
         }
         if(parts[0]== "#wait")
         {
